@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+public class LangaugeLocalize : MonoBehaviour
+{
+    void Awake()
+    {
+    }
+
+    void Start()
+    {
+        // The text written in the editor serves as the lookup key; unknown keys come back
+        // unchanged.
+        string textKey = transform.GetComponent<Text>().text;
+        string translationText = LocalizationText.GetLocalizeTextByKey(textKey);
+        transform.GetComponent<Text>().text = translationText;
+    }
+
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// Serializable so instances can go through Unity serialization.
+/// </summary>
+[System.Serializable]
+public class UserInfo
+{
+    public string username
+    {
+        set;get;
+    }
+    public int score
+    {
+        set; get;
+    }
+}
