@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using Core;
 
 /// <summary>
 /// One guessable item, its category and the sprites that can represent it, each with its own

@@ -3,14 +3,6 @@ using System.Linq;
 using UnityEngine;
 using DG.Tweening;
 
-public enum Category
-{
-    Animals,
-    Things,
-    Buildings,
-    Vehicles
-}
-
 /// <summary>
 /// Loads AnswerData assets per category from Resources into static maps. Every static lookup needs
 /// Init to have run.

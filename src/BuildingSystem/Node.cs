@@ -12,6 +12,15 @@ namespace BuildingSystem
             Female,
             Male,
         }
+
+        /// <summary>
+        /// Field cell codes of the nodes that carry a stud logo: a plain stud and a hollow stud.
+        /// </summary>
+        public static class NodeType
+        {
+            public const int Stud = 2;
+            public const int VStud = 3;
+        }
         public int nodeType = 0;
         public int fieldDataType = 0;
         public Vector3 Position { get; protected set; }

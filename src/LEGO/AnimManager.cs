@@ -7,13 +7,6 @@ namespace LEGO {
 	using UnityEngine.UI;
 	using UnityEngine.Audio;
 
-	public enum PlaybackColorMode
-	{
-		Shifted,
-		Real,
-		Obfuscated
-	}
-
 	public class AnimManager : MonoBehaviour {
 		
 		public PlaybackColorMode playbackColorMode = PlaybackColorMode.Shifted;

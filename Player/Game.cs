@@ -1,0 +1,104 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    /// <summary>One run of the game: starts the engine stand-in on the first scene and carries out typed commands.</summary>
+    public class Game
+    {
+        public bool Ended { get; private set; }
+
+        public Game(string dataPath, int seed = 0, RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
+        {
+            EngineHost.Start(dataPath, seed, platform);
+            SceneRegistry.RegisterAll();
+            EngineHost.LoadFirstScene("Splash");
+        }
+
+        /// <summary>Runs one command and returns what it prints.</summary>
+        public string Execute(string line)
+        {
+            var parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0 || parts[0].StartsWith("#")) return "";
+            try
+            {
+                switch (parts[0])
+                {
+                    case "wait":
+                        EngineHost.RunSeconds(Number(parts[1]));
+                        break;
+                    case "key":
+                        var key = Enum.Parse<KeyCode>(parts[1], true);
+                        Input.PressKey(key);
+                        Frame();
+                        Input.ReleaseKey(key);
+                        Frame();
+                        break;
+                    case "mouse":
+                        Input.MoveMouse(new Vector2(Number(parts[2]), Number(parts[3])));
+                        if (parts[1] == "down") Input.PressMouse();
+                        else if (parts[1] == "up") Input.ReleaseMouse();
+                        else if (parts[1] != "move") return "usage: mouse down|move|up X Y\n";
+                        Frame();
+                        break;
+                    case "click":
+                        return Click(Rest(parts, 1));
+                    case "set":
+                        return Set(Rest(parts, 1, parts.Length - 1), parts[parts.Length - 1]);
+                    case "show":
+                        return ScreenReport.Show();
+                    case "quit":
+                        Ended = true;
+                        break;
+                    default:
+                        return "unknown command: " + parts[0] + "\n";
+                }
+            }
+            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+            {
+                return "bad command: " + line + "\n";
+            }
+            if (EngineHost.QuitRequested) Ended = true;
+            return "";
+        }
+
+        void Frame()
+        {
+            EngineHost.RunFrame();
+            if (EngineHost.QuitRequested) Ended = true;
+        }
+
+        static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+        static string Rest(string[] parts, int from, int to = -1) => string.Join(" ", parts.Skip(from).Take((to < 0 ? parts.Length : to) - from));
+
+        static T Find<T>(string name) where T : Component
+            => EngineHost.LiveObjects.Where(go => go.activeInHierarchy && go.name == name)
+                .Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
+
+        string Click(string name)
+        {
+            var button = Find<Button>(name);
+            var toggle = Find<Toggle>(name);
+            if (button != null && button.enabled && button.interactable) button.onClick.Invoke();
+            else if (toggle != null && toggle.enabled && toggle.interactable) toggle.isOn = !toggle.isOn;
+            else return "no active button or toggle named " + name + "\n";
+            Frame();
+            return "";
+        }
+
+        string Set(string name, string value)
+        {
+            var slider = Find<Slider>(name);
+            var toggle = Find<Toggle>(name);
+            if (slider != null) slider.value = Number(value);
+            else if (toggle != null) toggle.isOn = bool.Parse(value);
+            else return "no active slider or toggle named " + name + "\n";
+            Frame();
+            return "";
+        }
+    }
+}

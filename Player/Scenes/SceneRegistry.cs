@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Player
+{
+    /// <summary>Registers a builder for each scene name the game loads: it creates what the scene file would hold.</summary>
+    public static class SceneRegistry
+    {
+        public static void RegisterAll()
+        {
+        }
+    }
+}

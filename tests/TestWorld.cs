@@ -1,0 +1,18 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A fresh engine stand-in with an empty data folder of its own.</summary>
+static class TestWorld
+{
+    public static string Start(int seed = 0, RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
+    {
+        var data = Path.Combine(Path.GetTempPath(), "brick-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data);
+        EngineHost.Start(data, seed, platform);
+        return data;
+    }
+}
