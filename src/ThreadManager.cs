@@ -17,6 +17,8 @@ public class ThreadManager : SingletonMono<ThreadManager>
     {
         _instance = this;
         mainThreadId = Thread.CurrentThread.ManagedThreadId;
+        // Worker callbacks can arrive in any scene, so the queue is kept across scene loads.
+        DontDestroyOnLoad(this);
     }
 
     public void InvokeOnMainThread(Delegate method, params object[] args)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -14,5 +15,17 @@ static class TestWorld
         Directory.CreateDirectory(data);
         EngineHost.Start(data, seed, platform);
         return data;
+    }
+
+    static Action<LogType, string> listener;
+
+    /// <summary>Collects the lines the engine logs from now on (until the next call).</summary>
+    public static List<string> Log()
+    {
+        var log = new List<string>();
+        Debug.OnMessage -= listener;
+        listener = (type, text) => { lock (log) log.Add(text); };
+        Debug.OnMessage += listener;
+        return log;
     }
 }

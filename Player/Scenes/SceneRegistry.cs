@@ -7,6 +7,8 @@ namespace Player
     {
         public static void RegisterAll()
         {
+            EngineHost.RegisterScene("Splash", SplashScene.Build);
+            EngineHost.RegisterScene("Common", CommonScene.Build);
         }
     }
 }

@@ -86,7 +86,11 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (var go in objects.ToArray()) go.destroyed = true;
+            foreach (var go in objects.ToArray())
+            {
+                go.destroyed = true;
+                foreach (var c in go.components) c.destroyed = true;
+            }
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear();
             pendingDestroy.Clear(); pendingLoads.Clear(); scenes.Clear();
             scenes.Add(keptScene);
@@ -173,6 +177,7 @@ namespace UnityEngine
                     {
                         b.enabledState = on;
                         if (b is MonoBehaviour m) Send(m, on ? "OnEnable" : "OnDisable", null);
+                        if (on && b is AudioSource source && source.playOnAwake) source.Play();
                         if (!on && b is MonoBehaviour stopped && !go.activeInHierarchy) StopCoroutine(stopped, null);
                     }
                 }
