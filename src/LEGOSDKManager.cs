@@ -15,6 +15,8 @@ public class LEGOSDKManager : SingletonMono<LEGOSDKManager>
 
     public void ShowPolicy()
     {
+        Application.OpenURL(ApplicationConfigurationURL);
+        OnComplete();
     }
 
     private void OnComplete()

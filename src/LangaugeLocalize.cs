@@ -4,6 +4,7 @@ public class LangaugeLocalize : MonoBehaviour
 {
     void Awake()
     {
+        LocalizationText.InitText();
     }
 
     void Start()

@@ -29,3 +29,15 @@ static class TestWorld
         return log;
     }
 }
+
+static class Menu
+{
+    /// <summary>A run past onboarding, waited into the menu.</summary>
+    public static Player.Game Open(string data, RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
+    {
+        PlayerPrefs.SetInt("hasCompletedOnboarding", 1);
+        var game = new Player.Game(data, 0, platform);
+        game.Execute("wait 2");
+        return game;
+    }
+}
