@@ -38,6 +38,10 @@ namespace Player
                         Input.ReleaseKey(key);
                         Frame();
                         break;
+                    case "mouse" when parts[1] == "wheel":
+                        Input.Scroll(Number(parts[2]));
+                        Frame();
+                        break;
                     case "mouse":
                         Input.MoveMouse(new Vector2(Number(parts[2]), Number(parts[3])));
                         if (parts[1] == "down") Input.PressMouse();

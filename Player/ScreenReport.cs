@@ -34,6 +34,8 @@ namespace Player
                 var id = LEGOColors.colors.FirstOrDefault(p => p.Value == color).Key;
                 var p = go.transform.position;
                 sb.Append("    " + go.name + " colour " + (id != 0 ? id.ToString() : color.ToString()) + " at (" + F(p.x) + ", " + F(p.y) + ", " + F(p.z) + ")");
+                var root = go.transform.root;
+                if (root != go.transform && root.gameObject.isStatic) sb.Append(" rooted");
                 var logos = go.transform.Cast<Transform>().Count(t => t.name == "StudLogo");
                 if (logos > 0) sb.Append(" " + logos + " stud logos");
                 if (camera != null)

@@ -34,7 +34,7 @@ public class Drawer : SingletonMono<Drawer> {
     /// A Vector3 argument picks this world-space overload, which converts it through Camera.main.
     /// </summary>
     public static void DrawPoint(Vector3 position, Color color, float diameter) {
-        DrawPoint(Camera.main.WorldToScreenPoint(position), color, diameter);
+        DrawPoint((Vector2)Camera.main.WorldToScreenPoint(position), color, diameter);
     }
 
     public static void DrawPoint(Vector2 screenPoint, Color color, float diameter) {

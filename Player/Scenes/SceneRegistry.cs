@@ -10,6 +10,7 @@ namespace Player
             EngineHost.RegisterScene("Splash", SplashScene.Build);
             EngineHost.RegisterScene("Common", CommonScene.Build);
             EngineHost.RegisterScene("Choose", ChooseSceneBuilder.Build);
+            EngineHost.RegisterScene("Builder", BuilderSceneBuilder.Build);
         }
     }
 }

@@ -86,11 +86,9 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            // The previous run ends as the player quits: every object is destroyed with its callbacks.
             foreach (var go in objects.ToArray())
-            {
-                go.destroyed = true;
-                foreach (var c in go.components) c.destroyed = true;
-            }
+                if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear();
             pendingDestroy.Clear(); pendingLoads.Clear(); scenes.Clear();
             scenes.Add(keptScene);

@@ -1,0 +1,125 @@
+using BuildingSystem;
+using UnityEditor.Events;
+using UnityEngine;
+using UnityEngine.UI;
+using static Player.Build;
+
+namespace Player
+{
+    /// <summary>"Builder": free and guided building on the base plate, with the pause / save panel.</summary>
+    static class BuilderSceneBuilder
+    {
+        public const int BaseDesignId = 91405;
+
+        public static void Build()
+        {
+            var kit = Kit(SceneLogger.SceneType.Build);
+            var canvas = kit.canvas;
+            var spawner = Add<BrickSpawner>("BrickSpawner", null, s =>
+            {
+                s.brickTypes = new[] { 3001, 3003, 3004 };
+                s.brickColors = new[] { 21, 23, 24, 1 };
+            });
+            Add<BuilderManager>("BuilderManager", null, b => b.cameraOrbit = kit.orbit);
+
+            var control = Add<InterfaceControl>(Panel("InterfaceControl", canvas).gameObject);
+            Add<AudioSource>(control.gameObject, a => a.playOnAwake = false);
+            control.finishBuild = Clip("finish build");
+            control.backClip = Clip("back");
+            control.dropSound = Clip("drop");
+            control.categoryColors = new[] { new Color(1f, 0.85f, 0.6f), new Color(0.7f, 0.85f, 1f), new Color(0.75f, 0.95f, 0.75f), new Color(0.9f, 0.9f, 0.9f), Color.white };
+            control.buildItemIcon = Image("BuildItemIcon", canvas);
+            control.itemBoard = Image("ItemBoard", canvas);
+            Button("Next", canvas, control.nextUiFunction, "DONE");
+            control.NextUiPlane = Image("NextUiPlane", canvas);
+            var upload = Button("Upload", control.NextUiPlane.transform, control.Upload);
+            Fields.Set(control, "uploadButton", upload);
+            Fields.Set(control, "uploadLabel", Text("Upload Label", upload.transform, "SAVE"));
+            Button("Resume", control.NextUiPlane.transform, control.Resume, "RESUME");
+            Button("Quit", control.NextUiPlane.transform, control.Quit, "QUIT");
+            Add<AddPanlToEscpaceQuit>(control.NextUiPlane.gameObject);
+            control.NextUiPlane.gameObject.SetActive(false);
+            control.screenFader = Image("ScreenFader", canvas, null, Color.white);
+
+            var ghost = Add<ModelGhost>("ModelGhost");
+            ghost.ghostToggle = Add<Toggle>(Image("Ghost Toggle", canvas).gameObject);
+            Text("Ghost Label", ghost.ghostToggle.transform, "GHOST");
+            UnityEventTools.AddVoidPersistentListener(ghost.ghostToggle.onValueChanged, ghost.SetGhostByToggle);
+
+            var rotation = Add<RotationButtons>("RotationButtons");
+            rotation.rotationButtonLeft = Button("Rotate Left", canvas, kit.picker.RotateBrick).gameObject;
+            UnityEventTools.AddPersistentListener(rotation.rotationButtonLeft.GetComponent<Button>().onClick, control.OnLeftRotateButtonClicked);
+            rotation.rotationButtonRight = Button("Rotate Right", canvas, kit.picker.RotateBrick).gameObject;
+            UnityEventTools.AddPersistentListener(rotation.rotationButtonRight.GetComponent<Button>().onClick, control.OnRightRotateButtonClicked);
+            rotation.rotationButtonLeft.SetActive(false);
+            rotation.rotationButtonRight.SetActive(false);
+        }
+
+        public class Parts
+        {
+            public RectTransform canvas;
+            public CameraOrbit orbit;
+            public Picker picker;
+            public Brick baseBrick;
+        }
+
+        /// <summary>What the build scenes share: camera, base, the building system, debug drawing and sound.</summary>
+        public static Parts Kit(SceneLogger.SceneType sceneType)
+        {
+            var parts = new Parts();
+            Add<EscpaceQuit>("EscpaceQuit");
+            Add<SceneLogger>("SceneLogger", null, l => l.sceneType = sceneType);
+            parts.canvas = Canvas("Canvas");
+
+            var camera = MainCamera(new Vector3(0, 10, -28), Vector3.zero);
+            camera.fieldOfView = 75;
+            parts.orbit = Add<CameraOrbit>(camera.gameObject, o => { o.distance = 30; o.distanceMin = 6; o.distanceMax = 40; o.autoRotateSpeed = 1; });
+            Add<TouchThumbnail>(camera.gameObject, t =>
+            {
+                t.thumbnailGraphics = Add<RawImage>(Panel("Thumbnail", parts.canvas).gameObject);
+                t.thumbnailGraphics.rectTransform.sizeDelta = new Vector2(200, 200);
+                t.thumbnailGraphics.gameObject.SetActive(false);
+                t.thumbnailMaterial = new Material(Shader.Find("Thumbnail")) { name = "Thumbnail" };
+            });
+
+            var ground = GameObject.CreatePrimitive(PrimitiveType.Plane);
+            ground.name = "Ground";
+            ground.transform.localScale = new Vector3(20, 1, 20);
+
+            var basePlate = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Geometry/" + BaseDesignId));
+            basePlate.name = BaseDesignId.ToString();
+            basePlate.isStatic = true;
+            basePlate.transform.position = new Vector3(6, 0, 6);
+            parts.baseBrick = Add<Brick>(basePlate, b => { b.pickable = false; b.materialID = 194; });
+
+            var thumbnail = Add<Camera>("ThumbnailCamera", null, c => c.enabled = false);
+            thumbnail.transform.position = new Vector3(0, 6, -10);
+            thumbnail.transform.LookAt(Vector3.zero);
+            Add<ThumbnailCamera>(thumbnail.gameObject, t => t.modelParent = basePlate);
+
+            Add<InputManager>("InputManager");
+            parts.picker = Add<Picker>("Picker", null, p => p.pickupHeight = 0.3f);
+            Add<ConnectionManager>("ConnectionManager", null, c => c.connectionDistance = 1);
+            Add<BrickManager>("BrickManager");
+            // Config sizes it to the despawn distance; it is off so that it reports no overlaps with carried bricks.
+            var trigger = Add<BoxCollider>("DespawnTrigger", null, c => { c.isTrigger = true; c.enabled = false; });
+            Add<Config>("Config", null, c =>
+            {
+                c.despawnTrigger = trigger;
+                c.unrootedColor = Color.red;
+                c.rootedColor = Color.green;
+                c.deselectedColor = Color.white;
+                c.selectedColor = Color.yellow;
+                c.rootColor = Color.blue;
+                c.potentialPairColor = Color.magenta;
+            });
+
+            Add<Drawer>(Panel("Drawer", parts.canvas).gameObject, d => d.pointPrefab = EngineHost.Prefab("Point", go => go.AddComponent<Image>()));
+            var debug = Add<DebugInfo>(Panel("DebugInfo", parts.canvas).gameObject, d => d.text = Text("Debug Text", d.transform, ""));
+            debug.enabled = false;
+            var click = Add<ClickSoundPlayer>("ClickSoundPlayer", null, c => c.clickSounds = new[] { Clip("click 1"), Clip("click 2") });
+            Add<AudioSource>(click.gameObject, a => a.playOnAwake = false);
+            return parts;
+        }
+    }
+}
