@@ -13,20 +13,24 @@ namespace Player
         {
             var sb = new StringBuilder();
             sb.AppendLine("scenes: " + string.Join(", ", EngineHost.LoadedScenes) + string.Format(CultureInfo.InvariantCulture, "   time {0:0.00} s", Time.time));
-            var live = EngineHost.LiveObjects.Where(go => go.activeInHierarchy).ToArray();
+            var live = EngineHost.LiveObjects.Where(go => go.activeInHierarchy && go.transform.lossyScale.x != 0 && go.transform.lossyScale.y != 0).ToArray();
             foreach (var go in live)
             {
-                if (go.GetComponent<Text>() is Text text && text.enabled && text.text.Length > 0)
+                if (go.GetComponent<Text>() is Text text && text.enabled && text.text.Length > 0 && text.color.a > 0.01f)
                     sb.AppendLine("  text   " + go.name + ": \"" + text.text.Replace("\n", "\\n") + "\"");
                 if (go.GetComponent<Button>() is Button button && button.enabled)
                     sb.AppendLine("  button " + go.name + (button.interactable ? "" : " (disabled)"));
                 if (go.GetComponent<Toggle>() is Toggle toggle && toggle.enabled)
                     sb.AppendLine("  toggle " + go.name + ": " + (toggle.isOn ? "on" : "off"));
+                if (go.GetComponent<Image>() is Image image && image.enabled && image.sprite != null && image.sprite.name != go.name && image.color.a > 0.01f)
+                    sb.AppendLine("  image  " + go.name + ": " + image.sprite.name);
+                if (go.GetComponent<RawImage>() is RawImage picture && picture.enabled && picture.texture != null)
+                    sb.AppendLine("  picture " + go.name + ": " + picture.texture.width + "x" + picture.texture.height);
                 if (go.GetComponent<Slider>() is Slider slider && slider.enabled)
                     sb.AppendLine("  slider " + go.name + ": " + F(slider.value));
             }
             var camera = Camera.main;
-            var bricks = live.Where(go => int.TryParse(go.name, out _) && go.GetComponent<Renderer>() is Renderer r && r.enabled).ToArray();
+            var bricks = live.Where(go => int.TryParse(go.name.Replace("(Clone)", ""), out _) && go.GetComponent<Renderer>() is Renderer r && r.enabled).ToArray();
             if (bricks.Length > 0) sb.AppendLine("  bricks (" + bricks.Length + "):");
             foreach (var go in bricks)
             {

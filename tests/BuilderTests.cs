@@ -51,7 +51,7 @@ public class BuilderTests
 
 
     /// <summary>The largest detached brick that nothing hides from the camera.</summary>
-    static Brick Largest() => BrickManager.Instance.GetDetachedBricks()
+    public static Brick Largest() => BrickManager.Instance.GetDetachedBricks()
         .OrderByDescending(b => b.renderers[0].bounds.size.x * b.renderers[0].bounds.size.z)
         .First(b => Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(b.GetComponentInChildren<BoxCollider>().transform.position)), out var hit)
             && hit.collider.GetComponentInParent<Brick>() == b);
