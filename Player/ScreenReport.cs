@@ -23,7 +23,7 @@ namespace Player
                 if (go.GetComponent<Toggle>() is Toggle toggle && toggle.enabled)
                     sb.AppendLine("  toggle " + go.name + ": " + (toggle.isOn ? "on" : "off"));
                 if (go.GetComponent<Image>() is Image image && image.enabled && image.sprite != null && image.sprite.name != go.name && image.color.a > 0.01f)
-                    sb.AppendLine("  image  " + go.name + ": " + image.sprite.name);
+                    sb.AppendLine("  image  " + go.name + ": " + image.sprite.name + (image.fillAmount < 1 ? " (filled " + F(image.fillAmount * 100) + "%)" : ""));
                 if (go.GetComponent<RawImage>() is RawImage picture && picture.enabled && picture.texture != null)
                     sb.AppendLine("  picture " + go.name + ": " + picture.texture.width + "x" + picture.texture.height);
                 if (go.GetComponent<Slider>() is Slider slider && slider.enabled)

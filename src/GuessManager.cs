@@ -409,7 +409,7 @@ public class GuessManager : SingletonMono<GuessManager>
 
 		// Each wrong guess takes away one star ceiling. With 3 stars and two wrong guesses the
 		// ceiling is 1, and it never drops below 1.
-		float maxStarLeft = Mathf.Max(1, stars.Length - (guessTry - 1));  // so minimum = 1 star
+		float maxStarLeft = Mathf.Max(1, stars.Length - guessTry);  // so minimum = 1 star
 
 		// Rounds the score up to a multiple of 5, so a rate of 0.503 with MaxScore 1000 gives 505.
 		score = Mathf.CeilToInt(rate * MaxScore / 5) * 5;
@@ -529,12 +529,10 @@ public class GuessManager : SingletonMono<GuessManager>
 	{
 		starGauge.OnAnimationCompleted -= OnStarGaugeAnimationCompleted;
 
-		// Both branches show the arrow in the same way; the unlock animation is not started from
-		// here.
+		// A newly unlocked brick plays the unlock animation, which shows the arrow when it ends.
 		if (ProgressionManager.newlyUnlockedBrickId != null)
 		{
-			greyArrow.gameObject.SetActive(true);
-			greyArrow.DOFade(1, 0.5f);
+			ShowUnlockBrickAnimation();
 		}
 		else
 		{

@@ -11,6 +11,7 @@ namespace Player
             EngineHost.RegisterScene("Common", CommonScene.Build);
             EngineHost.RegisterScene("Choose", ChooseSceneBuilder.Build);
             EngineHost.RegisterScene("Builder", BuilderSceneBuilder.Build);
+            EngineHost.RegisterScene("Playback", PlaybackSceneBuilder.Build);
         }
     }
 }

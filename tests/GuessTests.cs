@@ -1,0 +1,65 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Player;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class GuessTests
+{
+    public static Game StartRound(string data = null)
+    {
+        var game = Menu.Open(data ?? TestWorld.Start());
+        game.Execute("click Guess");
+        game.Execute("wait 8");
+        Assert.Contains("Playback", EngineHost.LoadedScenes);
+        return game;
+    }
+
+    /// <summary>The answer button that shows (or does not show) the model's item.</summary>
+    public static string Answer(bool right) => Enumerable.Range(1, 4).Select(i => "Answer " + i)
+        .First(n => (GameObject.Find(n).GetComponent<Image>().sprite == LXFMLData.Instance.buildSprite) == right);
+
+    [Fact]
+    public void RightPickAfterAWrongOneScoresTwoStarsAndCrossesTheFirstStage()
+    {
+        var game = StartRound();
+        game.Execute("click " + Answer(false));
+        Assert.Contains("image  WrongCover: red cover", game.Execute("show"));
+        game.Execute("wait 1");
+        game.Execute("click " + Answer(true));
+        game.Execute("wait 14");
+
+        var screen = game.Execute("show");
+        var points = int.Parse(Regex.Match(screen, "Points: \"(\\d+) PTS\"").Groups[1].Value);
+        Assert.True(points > 0 && points % 5 == 0);
+        Assert.Equal(2, PlayerPrefs.GetInt("Stars"));
+        Assert.Equal(ProgressionManager.GuessUnlockableBricks[0], ProgressionManager.newlyUnlockedBrickId);
+        Assert.Contains(ProgressionManager.GuessUnlockableBricks[0] + "(Clone)", screen);
+        Assert.Contains("button Arrow", screen);
+
+        game.Execute("click Arrow");
+        game.Execute("wait 0.1");
+        Assert.Contains("Choose", EngineHost.LoadedScenes);
+    }
+
+    [Fact]
+    public void DraggingTurnsTheCameraAndTimeUpScoresNothing()
+    {
+        var game = StartRound();
+        float before = Camera.main.transform.eulerAngles.y;
+        game.Execute("mouse down 900 360");
+        game.Execute("mouse move 900 420");
+        game.Execute("mouse move 900 480");
+        game.Execute("mouse up 900 480");
+        game.Execute("wait 0.5");
+        Assert.True(Mathf.Abs(Mathf.DeltaAngle(before, Camera.main.transform.eulerAngles.y)) > 2f);
+
+        game.Execute("wait 60");
+        var screen = game.Execute("show");
+        Assert.Contains("Points: \"0 PTS\"", screen);
+        Assert.Contains("Times Up", screen);
+        Assert.Equal(0, PlayerPrefs.GetInt("Stars"));
+        Assert.Contains("button Arrow", screen);
+    }
+}
