@@ -23,14 +23,15 @@ public class SaveTests
         SnapBricks(game, 2);
         game.Execute("click Next");
         var screen = game.Execute("show");
-        Assert.Contains("text   Upload Label: \"2 MORE BRICKS\"", screen);
+        var missing = string.Format(LocalizationText.GetLocalizeTextByKey("{0} MORE BRICK{1}"), 2, LocalizationText.GetLocalizeTextByKey("S"));
+        Assert.Contains("text   Upload Label: \"" + missing + "\"", screen);
         Assert.Contains("button Upload (disabled)", screen);
         game.Execute("click Resume");
         Assert.DoesNotContain("button Upload", game.Execute("show"));
 
         SnapBricks(game, 2);
         game.Execute("click Next");
-        Assert.Contains("text   Upload Label: \"SAVE\"", game.Execute("show"));
+        Assert.Contains("text   Upload Label: \"" + LocalizationText.GetLocalizeTextByKey("SAVE") + "\"", game.Execute("show"));
         var rooted = BrickManager.Instance.GetRootedBricks().Select(b => b.transform.position).ToList();
         game.Execute("click Upload");
         game.Execute("wait 3");
