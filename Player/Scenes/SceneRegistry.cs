@@ -12,6 +12,8 @@ namespace Player
             EngineHost.RegisterScene("Choose", ChooseSceneBuilder.Build);
             EngineHost.RegisterScene("Builder", BuilderSceneBuilder.Build);
             EngineHost.RegisterScene("Playback", PlaybackSceneBuilder.Build);
+            EngineHost.RegisterScene("OnboardingDuck", TutorialSceneBuilder.BuildDuck);
+            EngineHost.RegisterScene("OnBoardingGuess", TutorialSceneBuilder.BuildGuess);
         }
     }
 }

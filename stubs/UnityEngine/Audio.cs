@@ -45,9 +45,20 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
+        /// <summary>The animation events of each state's clip: (state, time, function).</summary>
+        public List<(string state, float time, string function)> events = new List<(string, float, string)>();
+
         /// <summary>The last state played.</summary>
         public string playedState { get; private set; }
-        public void Play(string stateName) => playedState = stateName;
+
+        /// <summary>Records the state and schedules its clip's events, sent to this object's scripts.</summary>
+        public void Play(string stateName)
+        {
+            playedState = stateName;
+            foreach (var (state, time, function) in events)
+                foreach (var mb in GetComponents<MonoBehaviour>())
+                    if (state == stateName && Engine.FindMethod(mb.GetType(), function) != null) Engine.Invoke(mb, function, time);
+        }
     }
 
     public class Animation : Behaviour
