@@ -89,7 +89,8 @@ public class ModelDataManager : SingletonMono<ModelDataManager>
         // persistentDataPath is read here, on the main thread.
         string path = Path.Combine(FolderPath, itemId + ".png");
 
-        ThreadPool.QueueUserWorkItem(state =>
+        // A thread of its own, as TextureUtility.CropAsync does, so the read never waits for a pool thread.
+        new Thread(() =>
         {
             byte[] bytes;
             try
@@ -102,7 +103,7 @@ public class ModelDataManager : SingletonMono<ModelDataManager>
                 return;
             }
             callback(null, uuid, itemId, bytes);
-        });
+        }) { IsBackground = true }.Start();
     }
 
     public void DeleteModelFile(string itemId)
