@@ -59,6 +59,12 @@ public class CytarenSdk : MonoBehaviour
     public static void PlayVideo(Action onComplete)
     {
         LogD("PlayVideo(" + Instance.CurrentSdkType + ")");
+        // The loading hint shows while the network loads the video.
+        if (Application.platform == RuntimePlatform.Android && !IsNoAds && Instance.loadingAdPref != null)
+        {
+            LoadingVideoAdsProcess.Instance.ResetLoadingHint();
+            LoadingVideoAdsProcess.Instance.ProcessLoadingResult(false);
+        }
         switch (Instance.CurrentSdkType)
         {
             case AdSdkType.ERSANSAN:

@@ -36,16 +36,19 @@ public class MenuTests
         Assert.Contains("Tiger Locked", game.Execute("show"));
 
         game.Execute("click Tiger");
+        Assert.Contains("text   Loading Result: \"The Video is Loading... \\n Please Wait !\"", game.Execute("show"));
         game.Execute("wait 5");
         Assert.Contains("Tiger Locked", game.Execute("show"));
 
-        // The ad network reports the video watched to the end.
+        // The ad network reports the video watched to the end; a second report opens nothing more.
+        CytarenSdk.Instance.OnVideoComplete("");
         CytarenSdk.Instance.OnVideoComplete("");
         game.Execute("wait 0.1");
         var screen = game.Execute("show");
         Assert.DoesNotContain("Tiger Locked", screen);
         Assert.Contains("Lion Locked", screen);
         Assert.Equal(1, PlayerPrefs.GetInt("Animals_Tiger"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Animals_Lion"));
     }
 
     [Fact]

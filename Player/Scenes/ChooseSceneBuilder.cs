@@ -87,7 +87,7 @@ namespace Player
             {
                 if (itemName == "Duck") continue;
                 var image = Image(itemName, grid, itemName);
-                var locked = Image("Lock", image.transform, "lock");
+                var locked = Image("Lock", image.transform, "Lock");
                 Text(itemName + " Locked", locked.transform, "LOCKED");
                 locked.gameObject.SetActive(false);
                 UnityEventTools.AddObjectPersistentListener(Add<Button>(image.gameObject).onClick, items.OnItemClicked, image);
