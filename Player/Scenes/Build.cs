@@ -65,6 +65,9 @@ namespace Player
 
         public static AudioClip Clip(string name) => AudioClip.Create(name, 44100, 1, 44100, false);
 
+        /// <summary>The one mixer asset that the scenes share.</summary>
+        public static readonly UnityEngine.Audio.AudioMixer Mixer = new UnityEngine.Audio.AudioMixer { name = "Master" };
+
         public static Camera MainCamera(Vector3 position, Vector3 lookAt)
         {
             var camera = Add<Camera>("Main Camera");

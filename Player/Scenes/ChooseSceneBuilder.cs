@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEditor.Events;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 using static Player.Build;
 
@@ -100,7 +99,7 @@ namespace Player
         {
             var panel = Panel("Settings", canvas, false);
             var settings = Add<SettingsInterface>(panel.gameObject);
-            settings.masterMixer = new AudioMixer { name = "Master" };
+            settings.masterMixer = Mixer;
             Fields.Set(settings, "sfxSlider", Slider("SFX", panel, settings.SetSFXVolume));
             Fields.Set(settings, "musicSlider", Slider("Music", panel, settings.SetMusicVolume));
             Fields.Set(settings, "rotationButton", Toggle("Rotation Button", "Show Rotation Button", panel, settings.SetRotationButton));

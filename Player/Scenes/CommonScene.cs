@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 
 namespace Player
@@ -49,7 +48,7 @@ namespace Player
 
             var music = EngineHost.Prefab("Music", go => Player.Build.Add<AudioSource>(go, a => { a.clip = Player.Build.Clip("music"); a.loop = true; }));
             Player.Build.Add<backgroundMusic>("BackgroundMusic", null, b => b.Music = music);
-            Player.Build.Add<GameSetup>("GameSetup", null, g => g.masterMixer = new AudioMixer { name = "Master" });
+            Player.Build.Add<GameSetup>("GameSetup", null, g => g.masterMixer = Player.Build.Mixer);
 
             var aws = Player.Build.Add<AWSAPI>("AWSAPI");
             var canvas = Player.Build.Canvas("APIMessageCanvas");
