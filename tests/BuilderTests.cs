@@ -44,9 +44,9 @@ public class BuilderTests
     static bool Overlap(Brick a, Brick b)
     {
         Bounds ba = a.renderers[0].bounds, bb = b.renderers[0].bounds;
-        ba.Expand(-0.05f);
-        bb.Expand(-0.05f);
-        return ba.Intersects(bb);
+        for (int i = 0; i < 3; i++)
+            if (Mathf.Min(ba.max[i], bb.max[i]) - Mathf.Max(ba.min[i], bb.min[i]) < 0.05f) return false;
+        return true;
     }
 
 

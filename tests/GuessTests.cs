@@ -53,7 +53,7 @@ public class GuessTests
         game.Execute("mouse move 900 480");
         game.Execute("mouse up 900 480");
         game.Execute("wait 0.5");
-        Assert.True(Mathf.Abs(Mathf.DeltaAngle(before, Camera.main.transform.eulerAngles.y)) > 2f);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(0, before, 0), Quaternion.Euler(0, Camera.main.transform.eulerAngles.y, 0)) > 2f);
 
         game.Execute("wait 60");
         var screen = game.Execute("show");

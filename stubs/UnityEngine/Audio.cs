@@ -34,8 +34,6 @@ namespace UnityEngine
 
         public bool isPlaying => playing;
         public void Play() => playing = clip != null;
-        public void Stop() => playing = false;
-        public void Pause() => playing = false;
     }
 
     public static class AudioListener
@@ -65,6 +63,5 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public bool Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
 
         /// <summary>Registers the builder that creates what the scene file named `name` would hold.</summary>
         public static void RegisterScene(string name, Action build) => Engine.builders[name] = build;
-        public static bool HasScene(string name) => Engine.builders.ContainsKey(name);
 
         /// <summary>Resets all engine state and starts a run: data folder, seed and platform.</summary>
         public static void Start(string dataPath, int seed, RuntimePlatform platform)
@@ -466,7 +465,6 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour owner, string method, float delay) => invokes.Add((owner, method, Time.time + delay));
         internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => i.owner == (object)owner && i.method == method);
 
         static void RunInvokes()
         {

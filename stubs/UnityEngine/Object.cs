@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -16,8 +15,6 @@ namespace UnityEngine
         readonly int instanceId = ++nextId;
 
         public virtual string name { get => objectName; set => objectName = value ?? ""; }
-
-        public int GetInstanceID() => instanceId;
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
@@ -40,7 +37,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, false, null);
         public static Object Instantiate(Object original) => Engine.Instantiate(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, false, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
             => (T)Engine.Instantiate(original, parent, worldPositionStays, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
@@ -51,7 +47,6 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type) => Engine.FindObjects(type).FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T)).Cast<T>().ToArray();
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -85,7 +80,6 @@ namespace UnityEngine
 
         public Transform transform => transformComponent;
         public GameObject gameObject => this;
-        public Scene scene => new Scene(transform.root.gameObject.homeScene);
         public bool activeSelf => activeFlag;
         public bool activeInHierarchy => activeFlag && (transformComponent.parent == null || transformComponent.parent.gameObject.activeInHierarchy);
 
@@ -95,8 +89,6 @@ namespace UnityEngine
             activeFlag = value;
             Engine.Refresh(this);
         }
-
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
@@ -163,7 +155,6 @@ namespace UnityEngine
         public Transform transform => owner.transform;
         public override string name { get => owner.name; set => owner.name = value; }
         public string tag { get => owner.tag; set => owner.tag = value; }
-        public bool CompareTag(string t) => owner.tag == t;
 
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(Type type) => owner.GetComponent(type);
@@ -190,7 +181,6 @@ namespace UnityEngine
                 if (owner != null) Engine.Refresh(owner);
             }
         }
-        public bool isActiveAndEnabled => enabledFlag && owner.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -199,12 +189,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public Coroutine StartCoroutine(string methodName) => Engine.StartCoroutine(this, (IEnumerator)Engine.CallByName(this, methodName));
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine);
-        public void StopAllCoroutines() => Engine.StopCoroutine(this, null);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
         public static void print(object message) => Debug.Log(message);
     }
 

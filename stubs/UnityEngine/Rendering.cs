@@ -45,18 +45,14 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out var f) ? f : 0f;
         public void SetInt(string name, int value) => floats[name] = value;
-        public int GetInt(string name) => (int)GetFloat(name);
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
         public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
     }
 
     public sealed class MaterialPropertyBlock
     {
         internal readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         public void SetColor(string name, Color value) => colors[name] = value;
-        public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.clear;
-        public void Clear() => colors.Clear();
     }
 
     public struct CombineInstance
@@ -71,7 +67,6 @@ namespace UnityEngine
         public int[] triangles = new int[0];
         public Bounds bounds;
 
-        public int vertexCount => vertices.Length;
         public void RecalculateBounds()
         {
             if (vertices.Length == 0) { bounds = default; return; }
@@ -147,11 +142,6 @@ namespace UnityEngine
             block = new MaterialPropertyBlock();
             foreach (var p in properties.colors) block.colors[p.Key] = p.Value;
         }
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.Clear();
-            if (block != null) foreach (var p in block.colors) dest.colors[p.Key] = p.Value;
-        }
 
         /// <summary>The colour shown: the property block's _Color if set, else the material's.</summary>
         public Color shownColor => block != null && block.colors.TryGetValue("_Color", out var c) ? c : sharedMaterial != null ? sharedMaterial.color : Color.white;
@@ -199,8 +189,6 @@ namespace UnityEngine
             pixels = new Color[width * height];
         }
 
-        public Color GetPixel(int x, int y) => pixels[y * width + x];
-        public void SetPixel(int x, int y, Color color) => pixels[y * width + x] = color;
         public Color[] GetPixels() => (Color[])pixels.Clone();
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
@@ -218,7 +206,6 @@ namespace UnityEngine
                 Array.Copy(colors, row * blockWidth, pixels, (y + row) * width + x, blockWidth);
         }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
 
         /// <summary>Copies a block of RenderTexture.active into this texture.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
@@ -290,8 +277,6 @@ namespace UnityEngine
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
             => new RenderTexture(width, height, depthBuffer, format);
         public static void ReleaseTemporary(RenderTexture temp) { }
-        public bool Create() => true;
-        public void Release() { pixels = null; }
 
         internal void Fill(Color color) { fill = color; pixels = null; }
         internal Color GetPixel(int x, int y) => pixels == null || x >= width || y >= height ? fill : pixels[y * width + x];
@@ -344,7 +329,6 @@ namespace UnityEngine
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public RenderTexture targetTexture;
 
         public Camera() { cameras.Add(this); }

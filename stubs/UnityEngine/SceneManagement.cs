@@ -4,14 +4,6 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
 
-    public struct Scene
-    {
-        readonly SceneData data;
-        internal Scene(SceneData data) { this.data = data; }
-        public string name => data?.name;
-        public bool IsValid() => data != null;
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);

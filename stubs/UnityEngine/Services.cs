@@ -13,11 +13,8 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime => time;
-        public static float unscaledDeltaTime => deltaTime;
-        public static float fixedDeltaTime => deltaTime;
         public static float realtimeSinceStartup => time;
         public static float timeSinceLevelLoad { get; private set; }
-        public static int frameCount => (int)Engine.frame;
         internal static void Set(float now, float delta, float sinceLevelLoad)
         {
             time = now;
@@ -60,7 +57,6 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => touches[index];
         public static Vector3 acceleration { get; set; }
 
-        public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
@@ -75,7 +71,6 @@ namespace UnityEngine
         public static void PressMouse() { mouseHeld = true; mouseDown = true; }
         public static void ReleaseMouse() { mouseHeld = false; mouseUp = true; }
         public static void Scroll(float delta) => scroll = delta;
-        public static void SetTouches(params Touch[] value) => touches = value ?? new Touch[0];
 
         internal static void EndFrame()
         {
@@ -107,7 +102,6 @@ namespace UnityEngine
         internal static bool quitRequested;
         public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "player-data");
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
-        public static bool isPlaying => true;
         public static void Quit()
         {
             Debug.Log("Application.Quit");
@@ -152,7 +146,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "")
             => values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) { values.Remove(key); Save(); }
         public static void DeleteAll() { values.Clear(); Save(); }
     }
 
@@ -182,7 +175,6 @@ namespace UnityEngine
         public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)
         {

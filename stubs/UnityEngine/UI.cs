@@ -17,8 +17,6 @@ namespace UnityEngine.Events
         internal List<(Object target, MethodInfo method, object[] args)> persistent = new List<(Object, MethodInfo, object[])>();
         protected readonly List<Delegate> runtime = new List<Delegate>();
 
-        public int GetPersistentEventCount() => persistent.Count;
-        public string GetPersistentMethodName(int index) => persistent[index].method.Name;
         public void RemoveAllListeners() => runtime.Clear();
 
         protected void Call(object[] dynamicArgs)
@@ -49,7 +47,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => runtime.Add(call);
-        public void RemoveListener(UnityAction call) => runtime.Remove(call);
         public void Invoke() => Call(new object[0]);
     }
 
@@ -57,7 +54,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => runtime.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => runtime.Remove(call);
         public void Invoke(T0 arg0) => Call(new object[] { arg0 });
     }
 }
@@ -78,7 +74,6 @@ namespace UnityEditor.Events
         public static void AddVoidPersistentListener(UnityEventBase e, UnityAction call) => Add(e, call, new object[0]);
         public static void AddIntPersistentListener(UnityEventBase e, UnityAction<int> call, int argument) => Add(e, call, new object[] { argument });
         public static void AddBoolPersistentListener(UnityEventBase e, UnityAction<bool> call, bool argument) => Add(e, call, new object[] { argument });
-        public static void AddStringPersistentListener(UnityEventBase e, UnityAction<string> call, string argument) => Add(e, call, new object[] { argument });
         public static void AddObjectPersistentListener<T>(UnityEventBase e, UnityAction<T> call, T argument) where T : UnityEngine.Object
             => Add(e, call, new object[] { argument });
     }
@@ -89,8 +84,6 @@ namespace UnityEngine
     public class RectOffset
     {
         public int left, right, top, bottom;
-        public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
     }
 
     public class Canvas : Behaviour, IRequiresRectTransform
@@ -101,8 +94,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour, IRequiresRectTransform
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }
 
