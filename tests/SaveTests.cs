@@ -35,6 +35,7 @@ public class SaveTests
         var rooted = BrickManager.Instance.GetRootedBricks().Select(b => b.transform.position).ToList();
         game.Execute("click Upload");
         game.Execute("wait 3");
+        TestWorld.WaitFor(game, () => game.Execute("show").Contains("picture ModelImage"));
         Assert.Contains("Choose", EngineHost.LoadedScenes);
         Assert.Contains("picture ModelImage: 720x720", game.Execute("show"));
 
@@ -50,7 +51,7 @@ public class SaveTests
 
         game = Menu.Open(data);
         game.Execute("click Profile");
-        game.Execute("wait 1");
+        TestWorld.WaitFor(game, () => game.Execute("show").Contains("picture ModelImage"));
         Assert.Contains("picture ModelImage: 720x720", game.Execute("show"));
         game.Execute("click ModelImage");
         screen = game.Execute("show");
@@ -77,7 +78,9 @@ public class SaveTests
         SnapBricks(game, 4);
         game.Execute("click Next");
         game.Execute("click Upload");
-        game.Execute("wait 12");
+        game.Execute("wait 4");
+        TestWorld.WaitFor(game, () => ProgressionManager.CheckUnlocked("92946"));
+        game.Execute("wait 8");
 
         Assert.True(ProgressionManager.CheckUnlocked("92946"));
         Assert.Contains("92946", ProgressionManager.UnlockedBricks);

@@ -17,6 +17,16 @@ static class TestWorld
         return data;
     }
 
+    /// <summary>Runs frames until the condition holds, giving worker threads (model previews) real time too.</summary>
+    public static void WaitFor(Player.Game game, Func<bool> condition)
+    {
+        for (int i = 0; i < 100 && !condition(); i++)
+        {
+            System.Threading.Thread.Sleep(10);
+            game.Execute("wait 0.1");
+        }
+    }
+
     static Action<LogType, string> listener;
 
     /// <summary>Collects the lines the engine logs from now on (until the next call).</summary>
