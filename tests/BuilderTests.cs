@@ -21,7 +21,8 @@ public class BuilderTests
         return game;
     }
 
-    static string At(Vector3 world)
+    /// <summary>The world point's screen position, as the mouse commands take it.</summary>
+    public static string At(Vector3 world)
     {
         var s = Camera.main.WorldToScreenPoint(world);
         return s.x.ToString(CultureInfo.InvariantCulture) + " " + s.y.ToString(CultureInfo.InvariantCulture);

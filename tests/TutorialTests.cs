@@ -1,4 +1,3 @@
-using System;
 using BuildingSystem;
 using Player;
 using UnityEngine;
@@ -6,12 +5,6 @@ using Xunit;
 
 public class TutorialTests
 {
-    static string At(Vector3 world)
-    {
-        var p = Camera.main.WorldToScreenPoint(world);
-        return FormattableString.Invariant($"{p.x} {p.y}");
-    }
-
     /// <summary>Picks the brick up and holds it so that, turned as it will snap, its origin hovers over the
     /// target; releases it there. Aims again by the miss when it snaps elsewhere.</summary>
     static void PlaceAt(Game game, Brick brick, Vector3 target, bool rotate = false)
@@ -19,14 +12,14 @@ public class TutorialTests
         var correction = Vector3.zero;
         for (int attempt = 0; attempt < 4 && (brick.transform.position - target).magnitude > 0.1f; attempt++)
         {
-            game.Execute("mouse down " + At(brick.GetComponentInChildren<BoxCollider>().transform.position));
+            game.Execute("mouse down " + BuilderTests.At(brick.GetComponentInChildren<BoxCollider>().transform.position));
             if (rotate && attempt == 0) game.Execute("key D");
             game.Execute("wait 0.2");
             var turned = Quaternion.LookRotation(brick.perferedForward, brick.perferedUp);
             var grab = target + correction + new Vector3(0, Picker.Instance.pickupHeight, 0) + turned * Picker.Instance.localPoint;
-            game.Execute("mouse move " + At(grab));
+            game.Execute("mouse move " + BuilderTests.At(grab));
             game.Execute("wait 2");
-            game.Execute("mouse up " + At(grab));
+            game.Execute("mouse up " + BuilderTests.At(grab));
             game.Execute("wait 0.2");
             var miss = target - brick.transform.position;
             correction += new Vector3(miss.x, 0, miss.z);

@@ -273,14 +273,10 @@ namespace UnityEngine
             Debug.LogException(e);
         }
 
-        static void Broadcast(string message, Func<Behaviour, bool> filter = null)
+        static void Broadcast(string message)
         {
             foreach (var b in behaviours.ToArray())
-            {
-                if (!(b is MonoBehaviour mb) || mb.destroyed || !mb.enabledState) continue;
-                if (filter != null && !filter(b)) continue;
-                Send(mb, message, null);
-            }
+                if (b is MonoBehaviour mb && !mb.destroyed && mb.enabledState) Send(mb, message, null);
         }
 
         // ---- the frame ----
@@ -310,13 +306,13 @@ namespace UnityEngine
             Broadcast("OnRenderObject");
             foreach (var cam in Camera.allCameras)
                 foreach (var mb in cam.gameObject.GetComponents<MonoBehaviour>())
-                    if (mb.enabledState && FindMethod(mb.GetType(), "OnRenderImage") != null)
-                    {
-                        var src = RenderTexture.GetTemporary(Screen.width, Screen.height, 24);
-                        src.Fill(cam.backgroundColor);
-                        var dst = RenderTexture.GetTemporary(Screen.width, Screen.height, 24);
-                        Call(mb, FindMethod(mb.GetType(), "OnRenderImage"), new object[] { src, dst });
-                    }
+                {
+                    var onRenderImage = FindMethod(mb.GetType(), "OnRenderImage");
+                    if (!mb.enabledState || onRenderImage == null) continue;
+                    var src = RenderTexture.GetTemporary(Screen.width, Screen.height, 24);
+                    src.Fill(cam.backgroundColor);
+                    Call(mb, onRenderImage, new object[] { src, RenderTexture.GetTemporary(Screen.width, Screen.height, 24) });
+                }
 
             RunCoroutines(true);
             foreach (var (obj, due) in pendingDestroy.ToArray())
