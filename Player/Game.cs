@@ -49,6 +49,10 @@ namespace Player
                         else if (parts[1] != "move") return "usage: mouse down|move|up X Y\n";
                         Frame();
                         break;
+                    case "accel":
+                        Input.acceleration = new Vector3(Number(parts[1]), Number(parts[2]), Number(parts[3]));
+                        Frame();
+                        break;
                     case "click":
                         return Click(Rest(parts, 1));
                     case "set":

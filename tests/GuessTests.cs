@@ -51,6 +51,7 @@ public class GuessTests
         game.Execute("mouse down 900 360");
         game.Execute("mouse move 900 420");
         game.Execute("mouse move 900 480");
+        Assert.Equal(new Vector2(900, -240), ((RectTransform)GameObject.Find("Cursor").transform).anchoredPosition);
         game.Execute("mouse up 900 480");
         game.Execute("wait 0.5");
         Assert.True(Quaternion.Angle(Quaternion.Euler(0, before, 0), Quaternion.Euler(0, Camera.main.transform.eulerAngles.y, 0)) > 2f);

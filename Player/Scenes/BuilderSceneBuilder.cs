@@ -31,7 +31,10 @@ namespace Player
             control.buildItemIcon = Image("BuildItemIcon", canvas);
             control.itemBoard = Image("ItemBoard", canvas);
             Button("Next", canvas, control.nextUiFunction, "DONE");
+            var pauseBackground = Image("Pause Background", canvas, "dim", new Color(0, 0, 0, 0.5f));
+            pauseBackground.gameObject.SetActive(false);
             control.NextUiPlane = Image("NextUiPlane", canvas);
+            Add<Test_Start_End>(control.NextUiPlane.gameObject, t => t.bg = pauseBackground.gameObject);
             var upload = Button("Upload", control.NextUiPlane.transform, control.Upload);
             Fields.Set(control, "uploadButton", upload);
             Fields.Set(control, "uploadLabel", Text("Upload Label", upload.transform, "SAVE"));
@@ -53,6 +56,37 @@ namespace Player
             UnityEventTools.AddPersistentListener(rotation.rotationButtonRight.GetComponent<Button>().onClick, control.OnRightRotateButtonClicked);
             rotation.rotationButtonLeft.SetActive(false);
             rotation.rotationButtonRight.SetActive(false);
+
+            Add<DeviceShakeDetector>("DeviceShakeDetector");
+            Gradient(canvas);
+        }
+
+        /// <summary>The background gradients and the light, with the sliders and toggles that GredientUI answers.</summary>
+        static void Gradient(RectTransform canvas)
+        {
+            var textureGradient = Image("Texture Gradient", canvas, "gradient");
+            textureGradient.gameObject.SetActive(false);
+            var shaderGradient = GameObject.CreatePrimitive(PrimitiveType.Quad);
+            shaderGradient.name = "Shader Gradient";
+            shaderGradient.GetComponent<Collider>().enabled = false;
+            shaderGradient.transform.position = new Vector3(0, 0, 60);
+            shaderGradient.transform.localScale = new Vector3(200, 120, 1);
+            shaderGradient.GetComponent<Renderer>().sharedMaterial = new Material(Shader.Find("Gradient")) { name = "Gradient" };
+            var light = Add<Light>("Directional Light");
+            light.transform.rotation = Quaternion.Euler(50, -30, 0);
+
+            var panel = Panel("Gradient", canvas);
+            var ui = Add<GredientUI>(panel.gameObject, g => { g.textureGredient = textureGradient.gameObject; g.shaderGrediant = shaderGradient; g.light = light; });
+            void Slider(string name, float min, float max, float value, UnityEngine.Events.UnityAction<float> call)
+                => UnityEventTools.AddPersistentListener(Add<Slider>(Panel(name, panel).gameObject, s => { s.minValue = min; s.maxValue = max; s.value = value; }).onValueChanged, call);
+            void Toggle(string name, bool isOn, UnityEngine.Events.UnityAction<bool> call)
+                => UnityEventTools.AddPersistentListener(Add<Toggle>(Image(name, panel).gameObject, t => t.isOn = isOn).onValueChanged, call);
+            Slider("Strength", 0, 1, 1, ui.SetStrength);
+            Slider("Offset", -1, 1, 0, ui.SetOffset);
+            Slider("Light Intensity", 0, 8, 1, ui.SetLightIntensity);
+            Toggle("Texture", false, ui.ToggleTexture);
+            Toggle("Shader", true, ui.ToggleShader);
+            Toggle("Light", true, ui.ToggleLight);
         }
 
         public class Parts

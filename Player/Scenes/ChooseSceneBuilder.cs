@@ -52,6 +52,11 @@ namespace Player
             choose.uploading.gameObject.SetActive(false);
             choose.loader = Loader("Loader", canvas);
             choose.screenFader = Image("ScreenFader", canvas, null, Color.white);
+
+            Add<DebugLoader>("DebugLoader");
+            var brick = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Geometry/3003"));
+            brick.name = "3003";
+            Add<Sequences>("Sequences", null, s => s.target = brick.transform);
         }
 
         public static Loader Loader(string name, Transform parent)
@@ -70,7 +75,7 @@ namespace Player
             items.overwriteInterface = Add<OverwriteInterface>(Panel("Overwrite", panel, false).gameObject);
             items.itemBoard = Panel("ItemBoard", panel).gameObject;
             Image("BoardTop", items.itemBoard.transform);
-            Image("BoardBottom", items.itemBoard.transform);
+            Add<ScaleToScreenSize>(Image("BoardBottom", items.itemBoard.transform).gameObject);
             items.animals = Grid(panel, "Animal Items", "Animals Grid", CommonScene.Animals, items, items.Animals);
             items.things = Grid(panel, "Things Items", "Things Grid", CommonScene.Things, items, items.Things);
             items.buildings = Grid(panel, "Building Items", "Buildings Grid", CommonScene.Buildings, items, items.Building);

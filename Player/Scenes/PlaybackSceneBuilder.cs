@@ -90,6 +90,7 @@ namespace Player
             guess.loader = ChooseSceneBuilder.Loader("Loader", canvas);
             guess.screenFader = Image("ScreenFader", canvas, null, Color.white);
             guess.screenFader2 = Image("ScreenFader2", canvas, null, new Color(1, 1, 1, 0));
+            Add<GUIFollowCursor>(Image("Cursor", canvas, "cursor").gameObject);
             return guess;
         }
 

@@ -9,6 +9,7 @@ namespace Player
         {
             Player.Build.MainCamera(new Vector3(0, 4, -9), new Vector3(0, 1.5f, 0));
             Player.Build.Add<LEGO.Splash>("Splash Manager");
+            Player.Build.Add<TurnChooseScene>("TurnChooseScene");
         }
     }
 }
