@@ -77,16 +77,16 @@ namespace Player
 
             var panel = Panel("Gradient", canvas);
             var ui = Add<GredientUI>(panel.gameObject, g => { g.textureGredient = textureGradient.gameObject; g.shaderGrediant = shaderGradient; g.light = light; });
-            void Slider(string name, float min, float max, float value, UnityEngine.Events.UnityAction<float> call)
+            void GradientSlider(string name, float min, float max, float value, UnityEngine.Events.UnityAction<float> call)
                 => UnityEventTools.AddPersistentListener(Add<Slider>(Panel(name, panel).gameObject, s => { s.minValue = min; s.maxValue = max; s.value = value; }).onValueChanged, call);
-            void Toggle(string name, bool isOn, UnityEngine.Events.UnityAction<bool> call)
+            void GradientToggle(string name, bool isOn, UnityEngine.Events.UnityAction<bool> call)
                 => UnityEventTools.AddPersistentListener(Add<Toggle>(Image(name, panel).gameObject, t => t.isOn = isOn).onValueChanged, call);
-            Slider("Strength", 0, 1, 1, ui.SetStrength);
-            Slider("Offset", -1, 1, 0, ui.SetOffset);
-            Slider("Light Intensity", 0, 8, 1, ui.SetLightIntensity);
-            Toggle("Texture", false, ui.ToggleTexture);
-            Toggle("Shader", true, ui.ToggleShader);
-            Toggle("Light", true, ui.ToggleLight);
+            GradientSlider("Strength", 0, 1, 1, ui.SetStrength);
+            GradientSlider("Offset", -1, 1, 0, ui.SetOffset);
+            GradientSlider("Light Intensity", 0, 8, 1, ui.SetLightIntensity);
+            GradientToggle("Texture", false, ui.ToggleTexture);
+            GradientToggle("Shader", true, ui.ToggleShader);
+            GradientToggle("Light", true, ui.ToggleLight);
         }
 
         public class Parts
