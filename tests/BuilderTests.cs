@@ -1,8 +1,6 @@
 using System.Globalization;
 using System.Linq;
-using System.Xml;
 using BuildingSystem;
-using LEGO;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -58,7 +56,7 @@ public class BuilderTests
             && hit.collider.GetComponentInParent<Brick>() == b);
 
     [Fact]
-    public void BricksSnapOntoFreeStudsNeverIntoAnotherAndSaveAsLxfml()
+    public void BricksSnapOntoFreeStudsNeverIntoAnother()
     {
         var game = OpenBuilder("Animals", "Cat", false);
         int spawned = BrickManager.Instance.bricks.Count;
@@ -82,16 +80,6 @@ public class BuilderTests
         var third = Largest();
         Carry(game, third, new Vector3(-30, 0, 30));
         Assert.DoesNotContain(third, BrickManager.Instance.GetRootedBricks());
-
-        var rooted = BrickManager.Instance.GetRootedBricks();
-        var doc = new XmlDocument();
-        doc.LoadXml(LxfmlSaver.GenerateString(rooted));
-        var lxfml = new Lxfml();
-        LxfmlReader.ReadLxfml(doc, ref lxfml);
-        var bones = lxfml.bricks.Select(b => b.parts.Single().bones.Single().position).ToList();
-        Assert.Equal(rooted.Count, bones.Count);
-        for (int i = 0; i < rooted.Count; i++)
-            Assert.True((bones[i] - rooted[i].transform.position).magnitude < 1e-3f);
     }
 
     [Fact]

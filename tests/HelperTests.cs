@@ -53,6 +53,9 @@ public class HelperTests
         int ranOn = 0;
         var worker = new Thread(() => ISynchronizeInvokeExtension.Invoke(null, () => ranOn = Thread.CurrentThread.ManagedThreadId, new object[0]));
         worker.Start();
+        Thread.Sleep(100);
+        Assert.True(worker.IsAlive);
+        Assert.Equal(0, ranOn);
         TestWorld.WaitFor(game, () => !worker.IsAlive);
         Assert.Equal(mainThread, ranOn);
     }
@@ -87,12 +90,14 @@ public class HelperTests
         var child = GameObject.CreatePrimitive(PrimitiveType.Cube);
         child.transform.SetParent(root.transform, false);
         child.transform.localPosition = new Vector3(2, 0, 0);
-        child.SetActive(false);
 
+        // Measured along the object's own axes: the child sits 2 to the right of the pivot.
         var bounds = GeneralUtilities.GetObjectBounds(root, out var offset);
-        Assert.Equal(new Vector3(0, 1, 0), bounds.center);
+        Assert.Equal(new Vector3(1, 1, 0), bounds.center);
+        Assert.Equal(new Vector3(3, 1, 1), bounds.size);
         Assert.Equal(Quaternion.Euler(0, 45, 0), root.transform.rotation);
-        Assert.Equal(Vector3.zero, offset);
+        Assert.Equal(new Vector3(-1, 0, 0), offset);
+        child.SetActive(false);
         Assert.True(GeneralUtilities.GetAABounds(root).max.x > 1.9f);
         Assert.Equal(new Vector3(bounds.max.x, bounds.min.y, bounds.max.z), GeneralUtilities.GetBoundsCorners(bounds)[5]);
 

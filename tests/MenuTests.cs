@@ -55,7 +55,6 @@ public class MenuTests
     public void OpenItemLoadsTheBuilderWithItsColours()
     {
         var game = Menu.Open(TestWorld.Start());
-        var log = TestWorld.Log();
         game.Execute("click Build");
         game.Execute("click Free");
         game.Execute("click Things");
@@ -65,9 +64,9 @@ public class MenuTests
         Assert.Equal(new[] { 21, 26, 24 }, BrickSpawner.colorsList.Select(c => (int)c));
 
         game.Execute("wait 2.9");
-        Assert.DoesNotContain(log, l => l.Contains("'Builder'"));
+        Assert.DoesNotContain("Builder", EngineHost.LoadedScenes);
         game.Execute("wait 0.2");
-        Assert.True(EngineHost.LoadedScenes.Contains("Builder") || log.Any(l => l.Contains("'Builder'")));
+        Assert.Contains("Builder", EngineHost.LoadedScenes);
     }
 
     [Fact]
