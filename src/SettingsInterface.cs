@@ -36,8 +36,7 @@ public class SettingsInterface : InterfaceController
     public void SetMusicVolume(float value)
     {
 		float newDB = value * Mathf.Abs (value);
-		// AudioListener.volume scales all audio, not only music.
-		AudioListener.volume = (newDB);
+		masterMixer.SetFloat ("MusicVolume", newDB);
 
         PlayerPrefs.SetFloat("MusicVolume", value);
     }

@@ -76,6 +76,10 @@ public class MenuTests
         var game = Menu.Open(data);
         game.Execute("click Settings");
         game.Execute("set SFX Slider -3");
+        float listenerVolume = AudioListener.volume;
+        game.Execute("set Music Slider -4");
+        Assert.True(Object.FindObjectOfType<SettingsInterface>().masterMixer.GetFloat("MusicVolume", out var music));
+        Assert.Equal((-16f, listenerVolume), (music, AudioListener.volume));
         game.Execute("click Rotation Button Toggle");
         ModelDataManager.Instance.SaveModelFile("Animals", "Cat", "<LXFML/>", new byte[] { 1 });
 

@@ -19,12 +19,14 @@ public class SaveTests
     public void SaveNeedsFiveRootedBricksThenStoresTheBuildAndShowsItOnTheProfile()
     {
         var data = TestWorld.Start();
+        LocalizationText.dictionary1.Clear();
         var game = BuilderTests.OpenBuilder("Animals", "Cat", false, data);
         SnapBricks(game, 2);
         game.Execute("click Next");
         var screen = game.Execute("show");
-        var missing = string.Format(LocalizationText.GetLocalizeTextByKey("{0} MORE BRICK{1}"), 2, LocalizationText.GetLocalizeTextByKey("S"));
-        Assert.Contains("text   Upload Label: \"" + missing + "\"", screen);
+        Assert.Contains("text   Upload Label: \"至少移动 2 次\"", screen);
+        Assert.Contains("text   Resume Label: \"继续游戏\"", screen);
+        Assert.Contains("text   Quit Label: \"退出游戏\"", screen);
         Assert.Contains("button Upload (disabled)", screen);
         game.Execute("click Resume");
         Assert.DoesNotContain("button Upload", game.Execute("show"));

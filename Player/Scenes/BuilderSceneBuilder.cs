@@ -38,8 +38,8 @@ namespace Player
             var upload = Button("Upload", control.NextUiPlane.transform, control.Upload);
             Fields.Set(control, "uploadButton", upload);
             Fields.Set(control, "uploadLabel", Text("Upload Label", upload.transform, "SAVE"));
-            Button("Resume", control.NextUiPlane.transform, control.Resume, "RESUME");
-            Button("Quit", control.NextUiPlane.transform, control.Quit, "QUIT");
+            Add<LangaugeLocalize>(Button("Resume", control.NextUiPlane.transform, control.Resume, "RESUME").GetComponentInChildren<Text>().gameObject);
+            Add<LangaugeLocalize>(Button("Quit", control.NextUiPlane.transform, control.Quit, "QUIT").GetComponentInChildren<Text>().gameObject);
             Add<AddPanlToEscpaceQuit>(control.NextUiPlane.gameObject);
             control.NextUiPlane.gameObject.SetActive(false);
             control.screenFader = Image("ScreenFader", canvas, null, Color.white);
