@@ -76,7 +76,7 @@ namespace Player
 
         void Frame()
         {
-            EngineHost.RunFrame();
+            if (!EngineHost.QuitRequested) EngineHost.RunFrame();
             if (EngineHost.QuitRequested) Ended = true;
         }
 
@@ -91,11 +91,48 @@ namespace Player
         {
             var button = Find<Button>(name);
             var toggle = Find<Toggle>(name);
-            if (button != null && button.enabled && button.interactable) button.onClick.Invoke();
-            else if (toggle != null && toggle.enabled && toggle.interactable) toggle.isOn = !toggle.isOn;
-            else return "no active button or toggle named " + name + "\n";
+            Selectable control = button != null && button.enabled && button.interactable ? button
+                : toggle != null && toggle.enabled && toggle.interactable ? (Selectable)toggle : null;
+            if (control == null) return "no active button or toggle named " + name + "\n";
+            var hit = RaycastTarget(control.transform.TransformPoint(((RectTransform)control.transform).rect.center));
+            if (hit == null) return "nothing at the centre of " + name + " takes the press\n";
+            if (ClickHandler(hit) != control.gameObject) return name + " is covered by " + hit.name + "\n";
+            if (control == button) button.onClick.Invoke();
+            else toggle.isOn = !toggle.isOn;
             Frame();
             return "";
+        }
+
+        /// <summary>The topmost active raycast target at the point: canvases in the order they are drawn,
+        /// each in hierarchy order.</summary>
+        static GameObject RaycastTarget(Vector3 point)
+        {
+            GameObject top = null;
+            foreach (var canvas in EngineHost.LiveObjects.Select(go => go.GetComponent<Canvas>())
+                .Where(c => c != null && c.enabled && c.gameObject.activeInHierarchy && (c.transform.parent == null || c.transform.parent.GetComponentInParent<Canvas>() == null)))
+                top = Topmost(canvas.transform, point) ?? top;
+            return top;
+        }
+
+        static GameObject Topmost(Transform t, Vector3 point)
+        {
+            if (!t.gameObject.activeSelf) return null;
+            GameObject top = null;
+            var scale = t.lossyScale;
+            if (t.GetComponent<Graphic>() is Graphic g && g.enabled && g.raycastTarget && scale.x != 0 && scale.y != 0
+                && ((RectTransform)t).rect.Contains(t.InverseTransformPoint(point)))
+                top = t.gameObject;
+            foreach (Transform child in t)
+                top = Topmost(child, point) ?? top;
+            return top;
+        }
+
+        /// <summary>What the event system hands a click on `hit` to: the nearest button or toggle at or above it.</summary>
+        static GameObject ClickHandler(GameObject hit)
+        {
+            for (var t = hit.transform; t != null; t = t.parent)
+                if (t.GetComponent<Button>() is Button b && b.enabled || t.GetComponent<Toggle>() is Toggle g && g.enabled) return t.gameObject;
+            return null;
         }
 
         string Set(string name, string value)

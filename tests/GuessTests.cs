@@ -24,9 +24,13 @@ public class GuessTests
     public void RightPickAfterAWrongOneScoresTwoStarsAndCrossesTheFirstStage()
     {
         var game = StartRound();
+        int unlocksShown = 0;
+        Object.FindObjectOfType<GuessManager>().unlockBrickAnimation.OnAnimationStarted += () => unlocksShown++;
         game.Execute("click " + Answer(false));
         Assert.Contains("image  WrongCover: red cover", game.Execute("show"));
-        game.Execute("wait 1");
+        game.Execute("wait 0.5");
+        Assert.Equal(Answer(false) + " is covered by WrongCover\n", game.Execute("click " + Answer(false)));
+        game.Execute("wait 2");
         game.Execute("click " + Answer(true));
         game.Execute("wait 14");
 
@@ -36,6 +40,7 @@ public class GuessTests
         Assert.Equal(2, PlayerPrefs.GetInt("Stars"));
         Assert.Equal(ProgressionManager.GuessUnlockableBricks[0], ProgressionManager.newlyUnlockedBrickId);
         Assert.Contains(ProgressionManager.GuessUnlockableBricks[0] + "(Clone)", screen);
+        Assert.Equal(1, unlocksShown);
         Assert.Contains("button Arrow", screen);
 
         game.Execute("click Arrow");

@@ -55,6 +55,7 @@ public class SaveTests
         game.Execute("click Profile");
         TestWorld.WaitFor(game, () => game.Execute("show").Contains("picture ModelImage"));
         Assert.Contains("picture ModelImage: 720x720", game.Execute("show"));
+        game.Execute("wait 4");
         game.Execute("click ModelImage");
         screen = game.Execute("show");
         Assert.Contains("picture FullScreenImage: 1280x720", screen);

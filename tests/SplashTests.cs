@@ -33,7 +33,10 @@ public class SplashTests
         Assert.DoesNotContain("OnboardingDuck", EngineHost.LoadedScenes);
 
         game = new Game(data);
+        var log = TestWorld.Log();
+        game.Execute("wait 0.5");
         game.Execute("key Escape");
         Assert.True(game.Ended);
+        Assert.Single(log, l => l == "Application.Quit");
     }
 }

@@ -44,6 +44,15 @@ namespace Player
             return (RectTransform)go.transform;
         }
 
+        /// <summary>Places a UI element as the scene lays it out: its centre from the parent's centre, and its size.</summary>
+        public static T At<T>(T element, float x, float y, float width = 100, float height = 100) where T : Component
+        {
+            var rt = (RectTransform)element.transform;
+            rt.anchoredPosition = new Vector2(x, y);
+            rt.sizeDelta = new Vector2(width, height);
+            return element;
+        }
+
         public static Image Image(string name, Transform parent, string sprite = null, Color? color = null)
             => Add<Image>(Panel(name, parent).gameObject, i =>
             {

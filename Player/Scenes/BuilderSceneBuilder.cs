@@ -28,31 +28,33 @@ namespace Player
             control.backClip = Clip("back");
             control.dropSound = Clip("drop");
             control.categoryColors = new[] { new Color(1f, 0.85f, 0.6f), new Color(0.7f, 0.85f, 1f), new Color(0.75f, 0.95f, 0.75f), new Color(0.9f, 0.9f, 0.9f), Color.white };
-            control.buildItemIcon = Image("BuildItemIcon", canvas);
-            control.itemBoard = Image("ItemBoard", canvas);
-            Button("Next", canvas, control.nextUiFunction, "DONE");
-            var pauseBackground = Image("Pause Background", canvas, "dim", new Color(0, 0, 0, 0.5f));
+            control.buildItemIcon = At(Image("BuildItemIcon", canvas), -560, 290);
+            control.itemBoard = At(Image("ItemBoard", canvas), -540, 290, 200, 120);
+            At(Button("Next", canvas, control.nextUiFunction, "DONE"), 560, 290);
+            var pauseBackground = At(Image("Pause Background", canvas, "dim", new Color(0, 0, 0, 0.5f)), 0, 0, 1280, 720);
             pauseBackground.gameObject.SetActive(false);
-            control.NextUiPlane = Image("NextUiPlane", canvas);
+            control.NextUiPlane = At(Image("NextUiPlane", canvas), 0, 0, 600, 400);
             Add<Test_Start_End>(control.NextUiPlane.gameObject, t => t.bg = pauseBackground.gameObject);
-            var upload = Button("Upload", control.NextUiPlane.transform, control.Upload);
+            var upload = At(Button("Upload", control.NextUiPlane.transform, control.Upload), 0, 100, 300, 80);
             Fields.Set(control, "uploadButton", upload);
             Fields.Set(control, "uploadLabel", Text("Upload Label", upload.transform, "SAVE"));
-            Add<LangaugeLocalize>(Button("Resume", control.NextUiPlane.transform, control.Resume, "RESUME").GetComponentInChildren<Text>().gameObject);
-            Add<LangaugeLocalize>(Button("Quit", control.NextUiPlane.transform, control.Quit, "QUIT").GetComponentInChildren<Text>().gameObject);
+            Add<LangaugeLocalize>(At(Button("Resume", control.NextUiPlane.transform, control.Resume, "RESUME"), 0, 0, 300, 80).GetComponentInChildren<Text>().gameObject);
+            Add<LangaugeLocalize>(At(Button("Quit", control.NextUiPlane.transform, control.Quit, "QUIT"), 0, -100, 300, 80).GetComponentInChildren<Text>().gameObject);
             Add<AddPanlToEscpaceQuit>(control.NextUiPlane.gameObject);
             control.NextUiPlane.gameObject.SetActive(false);
-            control.screenFader = Image("ScreenFader", canvas, null, Color.white);
+            // Nothing in the code fades it, so it takes no presses.
+            control.screenFader = At(Image("ScreenFader", canvas, null, Color.white), 0, 0, 1280, 720);
+            control.screenFader.raycastTarget = false;
 
             var ghost = Add<ModelGhost>("ModelGhost");
-            ghost.ghostToggle = Add<Toggle>(Image("Ghost Toggle", canvas).gameObject);
+            ghost.ghostToggle = At(Add<Toggle>(Image("Ghost Toggle", canvas).gameObject), 560, -290);
             Text("Ghost Label", ghost.ghostToggle.transform, "GHOST");
             UnityEventTools.AddVoidPersistentListener(ghost.ghostToggle.onValueChanged, ghost.SetGhostByToggle);
 
             var rotation = Add<RotationButtons>("RotationButtons");
-            rotation.rotationButtonLeft = Button("Rotate Left", canvas, kit.picker.RotateBrick).gameObject;
+            rotation.rotationButtonLeft = At(Button("Rotate Left", canvas, kit.picker.RotateBrick), -560, -290).gameObject;
             UnityEventTools.AddPersistentListener(rotation.rotationButtonLeft.GetComponent<Button>().onClick, control.OnLeftRotateButtonClicked);
-            rotation.rotationButtonRight = Button("Rotate Right", canvas, kit.picker.RotateBrick).gameObject;
+            rotation.rotationButtonRight = At(Button("Rotate Right", canvas, kit.picker.RotateBrick), -440, -290).gameObject;
             UnityEventTools.AddPersistentListener(rotation.rotationButtonRight.GetComponent<Button>().onClick, control.OnRightRotateButtonClicked);
             rotation.rotationButtonLeft.SetActive(false);
             rotation.rotationButtonRight.SetActive(false);
@@ -64,7 +66,8 @@ namespace Player
         /// <summary>The background gradients and the light, with the sliders and toggles that GredientUI answers.</summary>
         static void Gradient(RectTransform canvas)
         {
-            var textureGradient = Image("Texture Gradient", canvas, "gradient");
+            var textureGradient = At(Image("Texture Gradient", canvas, "gradient"), 0, 0, 1280, 720);
+            textureGradient.raycastTarget = false;
             textureGradient.gameObject.SetActive(false);
             var shaderGradient = GameObject.CreatePrimitive(PrimitiveType.Quad);
             shaderGradient.name = "Shader Gradient";
@@ -75,18 +78,18 @@ namespace Player
             var light = Add<Light>("Directional Light");
             light.transform.rotation = Quaternion.Euler(50, -30, 0);
 
-            var panel = Panel("Gradient", canvas);
+            var panel = At(Panel("Gradient", canvas), 520, 0);
             var ui = Add<GredientUI>(panel.gameObject, g => { g.textureGredient = textureGradient.gameObject; g.shaderGrediant = shaderGradient; g.light = light; });
-            void GradientSlider(string name, float min, float max, float value, UnityEngine.Events.UnityAction<float> call)
-                => UnityEventTools.AddPersistentListener(Add<Slider>(Panel(name, panel).gameObject, s => { s.minValue = min; s.maxValue = max; s.value = value; }).onValueChanged, call);
-            void GradientToggle(string name, bool isOn, UnityEngine.Events.UnityAction<bool> call)
-                => UnityEventTools.AddPersistentListener(Add<Toggle>(Image(name, panel).gameObject, t => t.isOn = isOn).onValueChanged, call);
-            GradientSlider("Strength", 0, 1, 1, ui.SetStrength);
-            GradientSlider("Offset", -1, 1, 0, ui.SetOffset);
-            GradientSlider("Light Intensity", 0, 8, 1, ui.SetLightIntensity);
-            GradientToggle("Texture", false, ui.ToggleTexture);
-            GradientToggle("Shader", true, ui.ToggleShader);
-            GradientToggle("Light", true, ui.ToggleLight);
+            void GradientSlider(string name, float min, float max, float value, UnityEngine.Events.UnityAction<float> call, float y)
+                => UnityEventTools.AddPersistentListener(At(Add<Slider>(Panel(name, panel).gameObject, s => { s.minValue = min; s.maxValue = max; s.value = value; }), 0, y, 200, 40).onValueChanged, call);
+            void GradientToggle(string name, bool isOn, UnityEngine.Events.UnityAction<bool> call, float y)
+                => UnityEventTools.AddPersistentListener(At(Add<Toggle>(Image(name, panel).gameObject, t => t.isOn = isOn), 0, y, 60, 50).onValueChanged, call);
+            GradientSlider("Strength", 0, 1, 1, ui.SetStrength, 150);
+            GradientSlider("Offset", -1, 1, 0, ui.SetOffset, 100);
+            GradientSlider("Light Intensity", 0, 8, 1, ui.SetLightIntensity, 50);
+            GradientToggle("Texture", false, ui.ToggleTexture, -10);
+            GradientToggle("Shader", true, ui.ToggleShader, -70);
+            GradientToggle("Light", true, ui.ToggleLight, -130);
         }
 
         public class Parts
@@ -148,8 +151,9 @@ namespace Player
                 c.potentialPairColor = Color.magenta;
             });
 
-            Add<Drawer>(Panel("Drawer", parts.canvas).gameObject, d => d.pointPrefab = EngineHost.Prefab("Point", go => go.AddComponent<Image>()));
-            var debug = Add<DebugInfo>(Panel("DebugInfo", parts.canvas).gameObject, d => d.text = Text("Debug Text", d.transform, ""));
+            // Debug drawing shows over the scene but takes no presses.
+            Add<Drawer>(Panel("Drawer", parts.canvas).gameObject, d => d.pointPrefab = EngineHost.Prefab("Point", go => go.AddComponent<Image>().raycastTarget = false));
+            var debug = Add<DebugInfo>(Panel("DebugInfo", parts.canvas).gameObject, d => { d.text = Text("Debug Text", d.transform, ""); d.text.raycastTarget = false; });
             debug.enabled = false;
             var click = Add<ClickSoundPlayer>("ClickSoundPlayer", null, c => c.clickSounds = new[] { Clip("click 1"), Clip("click 2") });
             Add<AudioSource>(click.gameObject, a => a.playOnAwake = false);

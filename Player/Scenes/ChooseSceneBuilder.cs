@@ -25,19 +25,19 @@ namespace Player
             choose.bgSprite = new[] { Sprite.Placeholder("bg0"), Sprite.Placeholder("bg1"), Sprite.Placeholder("bg2"), Sprite.Placeholder("bg3") };
 
             var main = choose.buildGuessInterface = Panel("BuildOrGuess", canvas, false);
-            Button("Build", main, choose.ShowGuideModeOptions, "BUILD");
-            Button("Guess", main, choose.LoadGuessing, "GUESS");
-            choose.profileButton = Button("Profile", main, choose.ShowProfile);
-            Button("Settings", main, choose.ShowSettings);
+            At(Button("Build", main, choose.ShowGuideModeOptions, "BUILD"), -300, 0, 360, 240);
+            At(Button("Guess", main, choose.LoadGuessing, "GUESS"), 300, 0, 360, 240);
+            choose.profileButton = At(Button("Profile", main, choose.ShowProfile), 440, 290);
+            At(Button("Settings", main, choose.ShowSettings), 560, 290);
 
             var mode = choose.guideModeInterface = Panel("GuideMode", canvas, false);
-            UnityEventTools.AddBoolPersistentListener(Button("Guided", mode, null, "GUIDED").onClick, choose.ChooseGuidedMode, true);
-            UnityEventTools.AddBoolPersistentListener(Button("Free", mode, null, "FREE").onClick, choose.ChooseGuidedMode, false);
+            UnityEventTools.AddBoolPersistentListener(At(Button("Guided", mode, null, "GUIDED"), -300, 0, 360, 240).onClick, choose.ChooseGuidedMode, true);
+            UnityEventTools.AddBoolPersistentListener(At(Button("Free", mode, null, "FREE"), 300, 0, 360, 240).onClick, choose.ChooseGuidedMode, false);
 
             var categories = choose.categoryInterface = Panel("Category", canvas, false);
             string[] names = { "Animals", "Things", "Buildings" };
             for (int i = 0; i < names.Length; i++)
-                UnityEventTools.AddIntPersistentListener(Button(names[i], categories).onClick, choose.ChooseBuildCategory, i);
+                UnityEventTools.AddIntPersistentListener(At(Button(names[i], categories), -400 + 400 * i, 0, 300, 240).onClick, choose.ChooseBuildCategory, i);
 
             choose.LoadPanl = Panel("LoadPanel", canvas, false).gameObject;
             Text("Loading", choose.LoadPanl.transform, "LOADING...");
@@ -46,12 +46,12 @@ namespace Player
             choose.settingsInterface = Settings(canvas);
 
             // Registered with no action: while it shows, Escape goes back (ChooseScene) instead of quitting.
-            choose.backButton = Button("Back", canvas, choose.Back).gameObject;
+            choose.backButton = At(Button("Back", canvas, choose.Back), -560, 290).gameObject;
             Add<AddPanlToEscpaceQuit>(choose.backButton);
             choose.uploading = Image("Uploading", canvas);
             choose.uploading.gameObject.SetActive(false);
             choose.loader = Loader("Loader", canvas);
-            choose.screenFader = Image("ScreenFader", canvas, null, Color.white);
+            choose.screenFader = At(Image("ScreenFader", canvas, null, Color.white), 0, 0, 1280, 720);
 
             Add<DebugLoader>("DebugLoader");
             var brick = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Geometry/3003"));
@@ -59,12 +59,14 @@ namespace Player
             Add<Sequences>("Sequences", null, s => s.target = brick.transform);
         }
 
+        /// <summary>The loading overlay: it shows, but takes no presses.</summary>
         public static Loader Loader(string name, Transform parent)
             => Add<Loader>(Panel(name, parent).gameObject, l =>
             {
                 l.loaderBackground = Image("LoaderBackground", l.transform);
                 l.loaderCore = Image("LoaderCore", l.transform);
                 l.loaderHint = Text("LoaderHint", l.transform, "");
+                l.loaderBackground.raycastTarget = l.loaderCore.raycastTarget = l.loaderHint.raycastTarget = false;
             });
 
         static RectTransform Items(Transform canvas, GameObject loadPanel)
@@ -90,7 +92,7 @@ namespace Player
             foreach (var itemName in itemNames)
             {
                 if (itemName == "Duck") continue;
-                var image = Image(itemName, grid, itemName);
+                var image = At(Image(itemName, grid, itemName), -500 + 200 * list.Count, 0, 160, 160);
                 var locked = Image("Lock", image.transform, "Lock");
                 Text(itemName + " Locked", locked.transform, "LOCKED");
                 locked.gameObject.SetActive(false);
@@ -105,35 +107,35 @@ namespace Player
             var panel = Panel("Settings", canvas, false);
             var settings = Add<SettingsInterface>(panel.gameObject);
             settings.masterMixer = Mixer;
-            Fields.Set(settings, "sfxSlider", Slider("SFX", panel, settings.SetSFXVolume));
-            Fields.Set(settings, "musicSlider", Slider("Music", panel, settings.SetMusicVolume));
-            Fields.Set(settings, "rotationButton", Toggle("Rotation Button", "Show Rotation Button", panel, settings.SetRotationButton));
-            Toggle("Audio", "Audio", panel, settings.SetAudio);
-            UnityEventTools.AddPersistentListener(Button("Wipe", panel, null, "WIPE DATA").onClick, Add<WipeData>(panel.gameObject).Wipe);
-            UnityEventTools.AddPersistentListener(Button("Policy", panel, null, "POLICY").onClick, Add<ShowPolicy>(panel.gameObject).Show);
-            Add<VersionLabel>(panel.gameObject, v => v.label = Text("Version", panel, ""));
+            Fields.Set(settings, "sfxSlider", Slider("SFX", panel, settings.SetSFXVolume, 200));
+            Fields.Set(settings, "musicSlider", Slider("Music", panel, settings.SetMusicVolume, 100));
+            Fields.Set(settings, "rotationButton", Toggle("Rotation Button", "Show Rotation Button", panel, settings.SetRotationButton, 0));
+            Toggle("Audio", "Audio", panel, settings.SetAudio, -100);
+            UnityEventTools.AddPersistentListener(At(Button("Wipe", panel, null, "WIPE DATA"), -150, -220, 240, 80).onClick, Add<WipeData>(panel.gameObject).Wipe);
+            UnityEventTools.AddPersistentListener(At(Button("Policy", panel, null, "POLICY"), 150, -220, 240, 80).onClick, Add<ShowPolicy>(panel.gameObject).Show);
+            Add<VersionLabel>(panel.gameObject, v => v.label = At(Text("Version", panel, ""), 0, -320, 300, 40));
             return panel;
         }
 
-        static Text Label(string text, Transform parent)
+        static Text Label(string text, Transform parent, float y)
         {
-            var label = Text(text + " Label", parent, text);
+            var label = At(Text(text + " Label", parent, text), -200, y, 300, 60);
             Add<LangaugeLocalize>(label.gameObject);
             return label;
         }
 
-        static Slider Slider(string name, Transform parent, UnityEngine.Events.UnityAction<float> call)
+        static Slider Slider(string name, Transform parent, UnityEngine.Events.UnityAction<float> call, float y)
         {
-            Label(name, parent);
-            var slider = Add<Slider>(Panel(name + " Slider", parent).gameObject, s => { s.minValue = -8; s.maxValue = 0; });
+            Label(name, parent, y);
+            var slider = At(Add<Slider>(Panel(name + " Slider", parent).gameObject, s => { s.minValue = -8; s.maxValue = 0; }), 150, y, 300, 60);
             UnityEventTools.AddPersistentListener(slider.onValueChanged, call);
             return slider;
         }
 
-        static Toggle Toggle(string name, string label, Transform parent, UnityEngine.Events.UnityAction<bool> call)
+        static Toggle Toggle(string name, string label, Transform parent, UnityEngine.Events.UnityAction<bool> call, float y)
         {
-            Label(label, parent);
-            var toggle = Add<Toggle>(Image(name + " Toggle", parent).gameObject);
+            Label(label, parent, y);
+            var toggle = At(Add<Toggle>(Image(name + " Toggle", parent).gameObject), 150, y, 80, 80);
             var off = Add<ToggleOffImage>(Image("Off", toggle.transform, "toggle off").gameObject);
             off.gameObject.SetActive(false);
             UnityEventTools.AddPersistentListener(toggle.onValueChanged, call);
@@ -157,29 +159,32 @@ namespace Player
                 bp.itemBackground = Image("ItemBackground", go.transform);
                 bp.itemImage = Image("ItemImage", bp.itemBackground.transform);
                 bp.modelMask = Image("ModelMask", Panel("ModelFrame", go.transform));
+                // Only the saved build's picture takes presses.
+                bp.groupBackground.raycastTarget = bp.itemBackground.raycastTarget = bp.itemImage.raycastTarget = bp.modelMask.raycastTarget = false;
                 bp.modelImage = Add<RawImage>(Panel("ModelImage", bp.modelMask.transform).gameObject);
                 UnityEventTools.AddPersistentListener(Add<Button>(bp.modelImage.gameObject).onClick, bp.ShowAsFullscreen);
             });
             profile.brickUnlockPrefab = EngineHost.Prefab("UnlockBrickPanel", go =>
             {
-                go.AddComponent<Image>();
+                go.AddComponent<Image>().raycastTarget = false;
                 var unlock = go.AddComponent<ProfileUnlockBrickPanel>();
                 unlock.brickTransform = Panel("Brick", go.transform).gameObject;
                 unlock.giftBoxObject = Image("GiftBox", go.transform, "gift box").gameObject;
+                unlock.giftBoxObject.GetComponent<Image>().raycastTarget = false;
             });
             profile.itemScroll = Add<ScrollRect>(Panel("Scroll View", panel).gameObject);
             profile.tableContent = Panel("Table Content", Panel("Viewport", profile.itemScroll.transform));
             profile.itemScroll.content = profile.tableContent;
             Add<GridLayoutGroup>(profile.tableContent.gameObject, g => { g.constraint = GridLayoutGroup.Constraint.FixedColumnCount; g.constraintCount = 7; });
             Add<GridLayoutScaler>(profile.tableContent.gameObject, s => Fields.Set(s, "aspectRatio", 1f));
-            profile.starProgress = Text("Star Progress", panel, "");
+            profile.starProgress = At(Text("Star Progress", panel, ""), 0, 320, 400, 40);
             profile.fullScreenImageParent = Panel("FullScreen", panel);
             profile.fullScreenImage = Add<RawImage>(Panel("FullScreenImage", profile.fullScreenImageParent).gameObject);
-            profile.fullScreenCloseButton = Button("Close", profile.fullScreenImageParent, profile.HideFullscreenImage).gameObject;
+            profile.fullScreenCloseButton = At(Button("Close", profile.fullScreenImageParent, profile.HideFullscreenImage), 560, 290).gameObject;
             profile.fullScreenCloseButton.SetActive(false);
             Add<AddPanlToEscpaceQuit>(profile.fullScreenCloseButton);
             profile.unlockBrickAnimation = UnlockAnimation(panel, UnlockBrickAnimation.AnimationType.Profile);
-            profile.fader = Image("Fader", panel, null, Color.white);
+            profile.fader = At(Image("Fader", panel, null, Color.white), 0, 0, 1280, 720);
             profile.loader = Loader("ProfileLoader", panel);
             return panel;
         }
@@ -193,7 +198,9 @@ namespace Player
             animation.giftBox = Image("GiftBox", animation.giftBoxObject.transform, "gift box");
             animation.brickTransform = Panel("BrickTransform", go.transform).gameObject;
             animation.elevator = Panel("Elevator", animation.brickTransform.transform).gameObject;
-            go.SetActive(false);
+            // The guessing game's stays active from the load, its box scaled away until it shows.
+            if (type == UnlockBrickAnimation.AnimationType.Guess) animation.giftBox.transform.localScale = Vector3.zero;
+            else go.SetActive(false);
             return animation;
         }
     }

@@ -44,12 +44,12 @@ namespace Player
                 g.finish = Clip("finish");
                 g.backClip = Clip("back");
             });
-            guess.processBarCore = Image("TimeBar", canvas, "time bar");
+            guess.processBarCore = At(Image("TimeBar", canvas, "time bar"), 0, 320, 800, 20);
             guess.options = new Button[4];
             for (int i = 0; i < guess.options.Length; i++)
             {
-                var option = Add<Button>(Image("Option " + (i + 1), canvas, "option frame").gameObject);
-                var answer = Image("Answer " + (i + 1), option.transform);
+                var option = At(Add<Button>(Image("Option " + (i + 1), canvas, "option frame").gameObject), -450 + 300 * i, -250, 220, 220);
+                var answer = At(Image("Answer " + (i + 1), option.transform), 0, 0, 200, 200);
                 Add<Button>(answer.gameObject);
                 Add<UIImageSaturationAnimation>(option.gameObject);
                 Add<Animation>(option.gameObject);
@@ -58,24 +58,28 @@ namespace Player
             guess.clock = Image("Clock", canvas, "clock");
             guess.TimesUp = Text("Times Up", canvas, "TIME'S UP");
             Add<LangaugeLocalize>(guess.TimesUp.gameObject);
-            guess.wrongChoiceCover = Image("WrongCover", canvas, "red cover");
+            // The red cover lies over the options.
+            guess.wrongChoiceCover = At(Image("WrongCover", canvas, "red cover"), 0, -250, 1280, 260);
             guess.wrongIcon = Image("WrongIcon", canvas, "wrong");
-            guess.correctPanel = Image("CorrectPanel", canvas);
+            guess.correctPanel = At(Image("CorrectPanel", canvas), 0, 120, 500, 200);
             guess.correctIcon = Image("CorrectIcon", guess.correctPanel.transform, "correct");
             guess.correctText = Text("Points", guess.correctPanel.transform, "");
             guess.stars = Stars(canvas, "Star", "star", new Color(1, 1, 1, 0));
             guess.starsFail = Stars(canvas, "Empty Star", "empty star", new Color(1, 1, 1, 0));
 
-            guess.ExitBtn = Button("Exit", canvas, guess.OnCancelGuess).gameObject;
+            // Turned on to block every press below the exit and the arrow while the result plays out.
+            guess.uploadingPanel = At(Image("UploadingPanel", canvas), 0, 0, 1280, 720);
+            guess.uploadingPanel.raycastTarget = false;
+            guess.ExitBtn = At(Button("Exit", canvas, guess.OnCancelGuess), -560, 290).gameObject;
             Add<AddPanlToEscpaceQuit>(guess.ExitBtn, p => UnityEventTools.AddPersistentListener(p.ExecuteAction, guess.OnCancelGuess));
-            var arrow = Button("Arrow", canvas, guess.OnCompletedGuess);
+            var arrow = At(Button("Arrow", canvas, guess.OnCompletedGuess), 560, -290);
             guess.greyArrow = arrow.GetComponent<Image>();
             guess.greyArrow.sprite = Sprite.Placeholder("grey arrow");
             guess.greyArrow.color = new Color(1, 1, 1, 0);
             Add<AddPanlToEscpaceQuit>(arrow.gameObject, p => UnityEventTools.AddPersistentListener(p.ExecuteAction, guess.OnCompletedGuess));
             arrow.gameObject.SetActive(false);
 
-            var gauge = Panel("StarGauge", canvas);
+            var gauge = At(Panel("StarGauge", canvas), 0, 250, 400, 100);
             Add<Slider>(gauge.gameObject);
             Add<CanvasGroup>(gauge.gameObject);
             guess.starGauge = Add<StarGauge>(gauge.gameObject, s =>
@@ -86,11 +90,12 @@ namespace Player
             });
             guess.unlockBrickAnimation = ChooseSceneBuilder.UnlockAnimation(canvas, UnlockBrickAnimation.AnimationType.Guess);
 
-            guess.uploadingPanel = Image("UploadingPanel", canvas);
             guess.loader = ChooseSceneBuilder.Loader("Loader", canvas);
-            guess.screenFader = Image("ScreenFader", canvas, null, Color.white);
-            guess.screenFader2 = Image("ScreenFader2", canvas, null, new Color(1, 1, 1, 0));
-            Add<GUIFollowCursor>(Image("Cursor", canvas, "cursor").gameObject);
+            guess.screenFader = At(Image("ScreenFader", canvas, null, Color.white), 0, 0, 1280, 720);
+            // The code turns the first fader's block off and never turns the second one's on.
+            guess.screenFader2 = At(Image("ScreenFader2", canvas, null, new Color(1, 1, 1, 0)), 0, 0, 1280, 720);
+            guess.screenFader2.raycastTarget = false;
+            Add<GUIFollowCursor>(Image("Cursor", canvas, "cursor").gameObject).GetComponent<Image>().raycastTarget = false;
             return guess;
         }
 

@@ -74,9 +74,9 @@ namespace Player
                 t.rotateCameraAnimator.gameObject.SetActive(false);
                 t.zoomCameraAnimator = Add<Animator>(Image("Zoom Camera Hint", canvas, "zoom camera").gameObject);
                 t.zoomCameraAnimator.gameObject.SetActive(false);
-                t.nextButton = Button("Skip", canvas, t.OnNextButtonClick).gameObject;
+                t.nextButton = At(Button("Skip", canvas, t.OnNextButtonClick), 560, -290).gameObject;
                 t.nextButton.SetActive(false);
-                Button("Menu", canvas, t.QuitToMenu);
+                At(Button("Menu", canvas, t.QuitToMenu), -560, 290);
                 t.rotationIcon = Image("Rotation Icon", canvas, "rotate brick").gameObject;
                 t.rotationIcon.SetActive(false);
                 t.buildSprite = Sprite.Placeholder("Duck");

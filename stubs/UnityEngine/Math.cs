@@ -946,6 +946,8 @@ namespace UnityEngine
             set { x = value.x - width / 2f; y = value.y - height / 2f; }
         }
 
+        public bool Contains(Vector3 point) => point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
+
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
