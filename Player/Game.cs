@@ -49,6 +49,14 @@ namespace Player
                         else if (parts[1] != "move") return "usage: mouse down|move|up X Y\n";
                         Frame();
                         break;
+                    case "touch" when !Input.touchSupported:
+                        return "touch needs a touch screen: start with --platform Android\n";
+                    case "touch":
+                        var phase = parts[1] == "down" ? TouchPhase.Began : parts[1] == "move" ? TouchPhase.Moved : parts[1] == "up" ? TouchPhase.Ended
+                            : throw new ArgumentException("usage: touch down|move|up FINGER X Y");
+                        Input.Finger(int.Parse(parts[2]), phase, new Vector2(Number(parts[3]), Number(parts[4])));
+                        Frame();
+                        break;
                     case "accel":
                         Input.acceleration = new Vector3(Number(parts[1]), Number(parts[2]), Number(parts[3]));
                         Frame();

@@ -7,9 +7,9 @@ using Xunit;
 
 public class BuilderTests
 {
-    public static Game OpenBuilder(string category, string item, bool guided, string data = null)
+    public static Game OpenBuilder(string category, string item, bool guided, string data = null, RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
     {
-        var game = Menu.Open(data ?? TestWorld.Start());
+        var game = Menu.Open(data ?? TestWorld.Start(), platform);
         game.Execute("click Build");
         game.Execute(guided ? "click Guided" : "click Free");
         game.Execute("click " + category);
@@ -80,6 +80,31 @@ public class BuilderTests
         var third = Largest();
         Carry(game, third, new Vector3(-30, 0, 30));
         Assert.DoesNotContain(third, BrickManager.Instance.GetRootedBricks());
+    }
+
+    [Fact]
+    public void OnAPhoneAFingerCarriesAndSnapsABrickASecondTurnsItAndASpreadZooms()
+    {
+        var game = OpenBuilder("Animals", "Cat", false, null, RuntimePlatform.Android);
+        var brick = Largest();
+        var target = new Vector3(0.4f, 0.32f, 0.4f);
+        game.Execute("touch down 0 " + At(brick.GetComponentInChildren<BoxCollider>().transform.position));
+        game.Execute("wait 0.2");
+        game.Execute("touch move 0 " + At(target));
+        var forward = brick.perferedForward;
+        game.Execute("touch down 1 100 100");
+        game.Execute("touch up 1 100 100");
+        Assert.Equal(0, Vector3.Dot(forward, brick.perferedForward), 3);
+        game.Execute("wait 2");
+        game.Execute("touch up 0 " + At(target));
+        game.Execute("wait 0.2");
+        Assert.Contains(brick, BrickManager.Instance.GetRootedBricks());
+
+        float distance = CameraOrbit.Instance.distance;
+        game.Execute("touch down 0 100 100");
+        game.Execute("touch down 1 200 100");
+        game.Execute("touch move 1 300 100");
+        Assert.Equal(distance - 2.5f, CameraOrbit.Instance.distance, 3);
     }
 
     [Fact]

@@ -43,16 +43,20 @@ namespace UnityEngine
         LeftShift, RightShift, LeftControl, RightControl
     }
 
-    /// <summary>Set by the start program from typed commands; Down and Up last one frame.</summary>
+    /// <summary>Set by the start program from typed commands; Down and Up last one frame, as do a finger's
+    /// Began, Moved and Ended phases (a held finger is Stationary on later frames).</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly List<Touch> fingers = new List<Touch>();
         static bool mouseHeld, mouseDown, mouseUp;
+        static int mouseFinger = -1;
         static float scroll;
 
         public static Vector3 mousePosition { get; private set; }
-        public static bool touchSupported => false;
-        public static Touch[] touches { get; private set; } = new Touch[0];
+        /// <summary>A phone's touch screen: only on Android.</summary>
+        public static bool touchSupported => Application.platform == RuntimePlatform.Android;
+        public static Touch[] touches => fingers.ToArray();
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
         public static Vector3 acceleration { get; set; }
@@ -72,18 +76,39 @@ namespace UnityEngine
         public static void ReleaseMouse() { mouseHeld = false; mouseUp = true; }
         public static void Scroll(float delta) => scroll = delta;
 
+        /// <summary>Puts finger `id` down (Began), moves it (Moved) or lifts it (Ended). The first finger
+        /// down, while it stays down, also stands for the mouse: pointer position and button 0.</summary>
+        public static void Finger(int id, TouchPhase phase, Vector2 position)
+        {
+            int i = fingers.FindIndex(t => t.fingerId == id);
+            if ((phase == TouchPhase.Began) != (i < 0)) throw new ArgumentException("finger " + id + (i < 0 ? " is not down" : " is already down"));
+            var touch = i < 0 ? new Touch { fingerId = id, position = position } : fingers[i];
+            touch.deltaPosition = position - touch.position;
+            touch.position = position;
+            touch.phase = phase;
+            if (i < 0) fingers.Add(touch); else fingers[i] = touch;
+
+            if (phase == TouchPhase.Began && mouseFinger < 0) { mouseFinger = id; PressMouse(); }
+            if (id != mouseFinger) return;
+            MoveMouse(position);
+            if (phase == TouchPhase.Ended) { mouseFinger = -1; ReleaseMouse(); }
+        }
+
         internal static void EndFrame()
         {
             down.Clear(); up.Clear();
             mouseDown = mouseUp = false;
             scroll = 0;
+            fingers.RemoveAll(t => t.phase == TouchPhase.Ended);
+            for (int i = 0; i < fingers.Count; i++)
+                fingers[i] = new Touch { fingerId = fingers[i].fingerId, position = fingers[i].position, phase = TouchPhase.Stationary };
         }
         internal static void Reset()
         {
-            held.Clear(); EndFrame();
+            held.Clear(); fingers.Clear(); EndFrame();
             mouseHeld = false;
+            mouseFinger = -1;
             mousePosition = Vector3.zero;
-            touches = new Touch[0];
             acceleration = Vector3.zero;
         }
     }
