@@ -53,6 +53,10 @@ namespace Player
             return element;
         }
 
+        /// <summary>Lays a UI element over the whole screen, as the canvas is sized.</summary>
+        public static T FullScreen<T>(T element) where T : Component
+            => At(element, 0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height);
+
         public static Image Image(string name, Transform parent, string sprite = null, Color? color = null)
             => Add<Image>(Panel(name, parent).gameObject, i =>
             {

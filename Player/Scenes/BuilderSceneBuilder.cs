@@ -31,7 +31,7 @@ namespace Player
             control.buildItemIcon = At(Image("BuildItemIcon", canvas), -560, 290);
             control.itemBoard = At(Image("ItemBoard", canvas), -540, 290, 200, 120);
             At(Button("Next", canvas, control.nextUiFunction, "DONE"), 560, 290);
-            var pauseBackground = At(Image("Pause Background", canvas, "dim", new Color(0, 0, 0, 0.5f)), 0, 0, 1280, 720);
+            var pauseBackground = FullScreen(Image("Pause Background", canvas, "dim", new Color(0, 0, 0, 0.5f)));
             pauseBackground.gameObject.SetActive(false);
             control.NextUiPlane = At(Image("NextUiPlane", canvas), 0, 0, 600, 400);
             Add<Test_Start_End>(control.NextUiPlane.gameObject, t => t.bg = pauseBackground.gameObject);
@@ -43,7 +43,7 @@ namespace Player
             Add<AddPanlToEscpaceQuit>(control.NextUiPlane.gameObject);
             control.NextUiPlane.gameObject.SetActive(false);
             // Nothing in the code fades it, so it takes no presses.
-            control.screenFader = At(Image("ScreenFader", canvas, null, Color.white), 0, 0, 1280, 720);
+            control.screenFader = FullScreen(Image("ScreenFader", canvas, null, Color.white));
             control.screenFader.raycastTarget = false;
 
             var ghost = Add<ModelGhost>("ModelGhost");
@@ -66,7 +66,7 @@ namespace Player
         /// <summary>The background gradients and the light, with the sliders and toggles that GredientUI answers.</summary>
         static void Gradient(RectTransform canvas)
         {
-            var textureGradient = At(Image("Texture Gradient", canvas, "gradient"), 0, 0, 1280, 720);
+            var textureGradient = FullScreen(Image("Texture Gradient", canvas, "gradient"));
             textureGradient.raycastTarget = false;
             textureGradient.gameObject.SetActive(false);
             var shaderGradient = GameObject.CreatePrimitive(PrimitiveType.Quad);

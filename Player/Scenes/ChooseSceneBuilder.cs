@@ -51,7 +51,7 @@ namespace Player
             choose.uploading = Image("Uploading", canvas);
             choose.uploading.gameObject.SetActive(false);
             choose.loader = Loader("Loader", canvas);
-            choose.screenFader = At(Image("ScreenFader", canvas, null, Color.white), 0, 0, 1280, 720);
+            choose.screenFader = FullScreen(Image("ScreenFader", canvas, null, Color.white));
 
             Add<DebugLoader>("DebugLoader");
             var brick = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Geometry/3003"));
@@ -184,7 +184,7 @@ namespace Player
             profile.fullScreenCloseButton.SetActive(false);
             Add<AddPanlToEscpaceQuit>(profile.fullScreenCloseButton);
             profile.unlockBrickAnimation = UnlockAnimation(panel, UnlockBrickAnimation.AnimationType.Profile);
-            profile.fader = At(Image("Fader", panel, null, Color.white), 0, 0, 1280, 720);
+            profile.fader = FullScreen(Image("Fader", panel, null, Color.white));
             profile.loader = Loader("ProfileLoader", panel);
             return panel;
         }

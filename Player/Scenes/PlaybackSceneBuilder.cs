@@ -68,7 +68,7 @@ namespace Player
             guess.starsFail = Stars(canvas, "Empty Star", "empty star", new Color(1, 1, 1, 0));
 
             // Turned on to block every press below the exit and the arrow while the result plays out.
-            guess.uploadingPanel = At(Image("UploadingPanel", canvas), 0, 0, 1280, 720);
+            guess.uploadingPanel = FullScreen(Image("UploadingPanel", canvas));
             guess.uploadingPanel.raycastTarget = false;
             guess.ExitBtn = At(Button("Exit", canvas, guess.OnCancelGuess), -560, 290).gameObject;
             Add<AddPanlToEscpaceQuit>(guess.ExitBtn, p => UnityEventTools.AddPersistentListener(p.ExecuteAction, guess.OnCancelGuess));
@@ -91,9 +91,9 @@ namespace Player
             guess.unlockBrickAnimation = ChooseSceneBuilder.UnlockAnimation(canvas, UnlockBrickAnimation.AnimationType.Guess);
 
             guess.loader = ChooseSceneBuilder.Loader("Loader", canvas);
-            guess.screenFader = At(Image("ScreenFader", canvas, null, Color.white), 0, 0, 1280, 720);
+            guess.screenFader = FullScreen(Image("ScreenFader", canvas, null, Color.white));
             // The code turns the first fader's block off and never turns the second one's on.
-            guess.screenFader2 = At(Image("ScreenFader2", canvas, null, new Color(1, 1, 1, 0)), 0, 0, 1280, 720);
+            guess.screenFader2 = FullScreen(Image("ScreenFader2", canvas, null, new Color(1, 1, 1, 0)));
             guess.screenFader2.raycastTarget = false;
             Add<GUIFollowCursor>(Image("Cursor", canvas, "cursor").gameObject).GetComponent<Image>().raycastTarget = false;
             return guess;

@@ -57,8 +57,8 @@ namespace UnityEngine
         /// <summary>A phone's touch screen: only on Android.</summary>
         public static bool touchSupported => Application.platform == RuntimePlatform.Android;
         public static Touch[] touches => fingers.ToArray();
-        public static int touchCount => touches.Length;
-        public static Touch GetTouch(int index) => touches[index];
+        public static int touchCount => fingers.Count;
+        public static Touch GetTouch(int index) => fingers[index];
         public static Vector3 acceleration { get; set; }
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
