@@ -91,5 +91,8 @@ public class SaveTests
         Assert.False(ProgressionManager.CheckUnlocked("3298"));
         Assert.False(ProgressionManager.CheckUnlocked("30503"));
         Assert.Contains("92946(Clone) colour", game.Execute("show"));
+
+        game.Execute("click ModelImage");
+        Assert.Contains("picture FullScreenImage: 1280x720", game.Execute("show"));
     }
 }

@@ -173,7 +173,7 @@ namespace Player
                 unlock.giftBoxObject.GetComponent<Image>().raycastTarget = false;
             });
             profile.itemScroll = Add<ScrollRect>(Panel("Scroll View", panel).gameObject);
-            profile.tableContent = Panel("Table Content", Panel("Viewport", profile.itemScroll.transform));
+            profile.tableContent = At(Panel("Table Content", Panel("Viewport", profile.itemScroll.transform)), 0, 0, 700, 300);
             profile.itemScroll.content = profile.tableContent;
             Add<GridLayoutGroup>(profile.tableContent.gameObject, g => { g.constraint = GridLayoutGroup.Constraint.FixedColumnCount; g.constraintCount = 7; });
             Add<GridLayoutScaler>(profile.tableContent.gameObject, s => Fields.Set(s, "aspectRatio", 1f));

@@ -1,5 +1,5 @@
 // Stand-in for the engine's UI (UnityEngine.UI, Canvas, CanvasGroup) and events (UnityEngine.Events), which keep
-// state only (ENGINE.md, "Host services"). Persistent listeners (set by scene builders through UnityEventTools)
+// state only (ENGINE.md, "Host services"), but for GridLayoutGroup, which lays out its cells. Persistent listeners (set by scene builders through UnityEventTools)
 // follow their target when an object is instantiated; runtime listeners (AddListener) do not, as in the engine.
 using System;
 using System.Collections.Generic;
@@ -196,5 +196,23 @@ namespace UnityEngine.UI
         public Constraint constraint;
         public int constraintCount = 2;
         public Vector2 cellSize = new Vector2(100, 100);
+
+        /// <summary>Lays the active children out in cells from the top-left inside the padding, as the engine
+        /// rebuilds layout before drawing; each frame, so a new child or cell size is laid out on that frame.
+        /// Only a fixed column count is laid out: it is the one constraint the scenes set.</summary>
+        void LateUpdate()
+        {
+            var area = ((RectTransform)transform).rect;
+            int index = 0;
+            foreach (Transform child in transform)
+            {
+                if (!child.gameObject.activeSelf || !(child is RectTransform cell)) continue;
+                int column = index % constraintCount, row = index++ / constraintCount;
+                cell.sizeDelta = cellSize;
+                cell.anchoredPosition = new Vector2(
+                    area.x + padding.left + column * (cellSize.x + spacing.x) + cell.pivot.x * cellSize.x,
+                    area.y + area.height - padding.top - row * (cellSize.y + spacing.y) - (1 - cell.pivot.y) * cellSize.y);
+            }
+        }
     }
 }
