@@ -200,6 +200,8 @@ public class UnlockBrickAnimation : MonoBehaviour
         // Setting animationCompleted before raising the event means OnAnimationCompleted fires
         // only once.
         state = State.animationCompleted;
+        // The brick has been shown, so the next Guess round's Start plays nothing.
+        ProgressionManager.newlyUnlockedBrickId = null;
         OnAnimationCompleted?.Invoke();
     }
 

@@ -38,7 +38,6 @@ public class GuessTests
         var points = int.Parse(Regex.Match(screen, "Points: \"(\\d+) PTS\"").Groups[1].Value);
         Assert.True(points > 0 && points % 5 == 0);
         Assert.Equal(2, PlayerPrefs.GetInt("Stars"));
-        Assert.Equal(ProgressionManager.GuessUnlockableBricks[0], ProgressionManager.newlyUnlockedBrickId);
         Assert.Contains(ProgressionManager.GuessUnlockableBricks[0] + "(Clone)", screen);
         Assert.Equal(1, unlocksShown);
         Assert.Contains("button Arrow", screen);
@@ -46,6 +45,13 @@ public class GuessTests
         game.Execute("click Arrow");
         game.Execute("wait 0.1");
         Assert.Contains("Choose", EngineHost.LoadedScenes);
+        game.Execute("wait 1");
+        game.Execute("click Guess");
+        game.Execute("wait 2");
+        screen = game.Execute("show");
+        Assert.Contains("Playback", EngineHost.LoadedScenes);
+        Assert.DoesNotContain("GiftBox", screen);
+        Assert.DoesNotContain(ProgressionManager.GuessUnlockableBricks[0] + "(Clone)", screen);
     }
 
     [Fact]
