@@ -53,7 +53,7 @@ namespace Player
                         return "touch needs a touch screen: start with --platform Android\n";
                     case "touch":
                         var phase = parts[1] == "down" ? TouchPhase.Began : parts[1] == "move" ? TouchPhase.Moved : parts[1] == "up" ? TouchPhase.Ended
-                            : throw new ArgumentException("usage: touch down|move|up FINGER X Y");
+                            : parts[1] == "cancel" ? TouchPhase.Canceled : throw new ArgumentException("usage: touch down|move|up|cancel FINGER X Y");
                         Input.Finger(int.Parse(parts[2]), phase, new Vector2(Number(parts[3]), Number(parts[4])));
                         Frame();
                         break;

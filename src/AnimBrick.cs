@@ -66,12 +66,16 @@ public class AnimBrick : MonoBehaviour
                 gameObject.SetActive(true);
             }
             // The position check makes the click play only on the call that snaps the brick home.
-            // Later calls find it already at endPosition.
+            // Later calls find it already at endPosition; once the sound is removed, a later snap
+            // is silent.
             if (transform.position != endPosition)
             {
                 transform.position = endPosition;
-                clickSound.Play();
-                Invoke("RemoveSound", 1f);
+                if (clickSound != null)
+                {
+                    clickSound.Play();
+                    Invoke("RemoveSound", 1f);
+                }
             }
         }
         return false;

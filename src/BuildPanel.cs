@@ -86,7 +86,6 @@ public class BuildPanel : MonoBehaviour
         else
         {
             thumbnailLoadCompelted = true;
-            unlockBrickUI.OnThumbnailLoadCompleted();
         }
 
         unlockBrickUI.OnThumbnailLoadCompleted();

@@ -20,6 +20,7 @@ public class CameraOrbit : SingletonMono<CameraOrbit>
     private float y = 0.0f;
 
     Vector3 lastPosition;
+    Vector3 velocity;
 
     public bool autoRotate;
     public float autoRotateSpeed;
@@ -79,9 +80,8 @@ public class CameraOrbit : SingletonMono<CameraOrbit>
     public void SmoothSetTarget(Vector3 newTarget)
     {
         target = newTarget;
-        // Velocity restarts at zero on every call, so one call moves only part of the way toward
-        // the target.
-        Vector3 velocity = Vector3.zero;
+        // One damped step per call; velocity carries over between calls, so calls made every
+        // frame ease the centre all the way to the target.
         currentTarget = Vector3.SmoothDamp(currentTarget, target, ref velocity, 0.5f);
     }
 

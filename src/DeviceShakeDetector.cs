@@ -28,7 +28,8 @@ public class DeviceShakeDetector : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         IphoneAcc = UnityEngine.Input.acceleration;
-        IphoneDeltaAcc = IphoneAcc - Vector3.Lerp(lowPassValue, IphoneAcc, LowPassFilterFactor);
+        lowPassValue = Vector3.Lerp(lowPassValue, IphoneAcc, LowPassFilterFactor);
+        IphoneDeltaAcc = IphoneAcc - lowPassValue;
         // Only the x and y axes count, against a threshold of 1.5 g. The cooldown flag lets
         // through at most one shake per second.
         if (new Vector2(IphoneDeltaAcc.x, IphoneDeltaAcc.y).magnitude > 1.5f && cooldown == false)

@@ -48,16 +48,6 @@ public class GridLayoutScaler : MonoBehaviour
                     break;
             }
 
-            float referenceResolutionY = 1.0f;
-
-            var canvasScaler = GetComponentInParent<CanvasScaler>();
-
-            // The factor stays 1 when there is no CanvasScaler above.
-            if (canvasScaler != null)
-                referenceResolutionY = canvasScaler.scaleFactor;
-
-            objectSize *= referenceResolutionY;
-
             // The dimension along the fixed axis is objectSize, and the other is objectSize times
             // aspectRatio. With aspectRatio 1.5, 232.5 gives 348.75.
             float ratioedSize = objectSize * aspectRatio;

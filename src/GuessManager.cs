@@ -213,17 +213,22 @@ public class GuessManager : SingletonMono<GuessManager>
 				}
 
 			}
+			else
+			{
+				Exit();
+				return;
+			}
 		}
 		catch (XmlException excpt)
 		{
 			Debug.LogWarning("Catch XMLexception: " + excpt.Message);
 			Exit();
+			return;
 		}
 		loader.FinishLoading(LocalizationText.GetLocalizeTextByKey("Building..."));
 
-		// This fade runs even after an XmlException has started Exit, and also when ReadLxfml
-		// returns false; in that case mngr stays unset and StartGuess would reach it through
-		// Animate.
+		// A model that fails to parse or read has already started Exit above, so this fade and
+		// the guess start only for a model that was read.
 		screenFader.DOFade(0, 1).SetDelay(2.5f).OnComplete(() =>
 		{
 			if (tutorial)
@@ -339,10 +344,10 @@ public class GuessManager : SingletonMono<GuessManager>
 
 			wrongChoiceCover.gameObject.SetActive(true);
 			// The red cover fades in and out over wrongAnswerBlockDuration. Up to 1s it uses two
-			// halves; above that it uses a 0.5s fade in and a 0.5s fade out that starts at
-			// duration - 0.5.
+			// halves, the fade out starting after the first; above that it uses a 0.5s fade in
+			// and a 0.5s fade out that starts at duration - 0.5.
 			wrongChoiceCover.DOFade(0.5f, wrongAnswerBlockDuration <= 1f ? wrongAnswerBlockDuration / 2f : 0.5f);
-			wrongChoiceCover.DOFade(0f, wrongAnswerBlockDuration <= 1f ? wrongAnswerBlockDuration / 2f : 0.5f).SetDelay(wrongAnswerBlockDuration <= 1f ? 0f : wrongAnswerBlockDuration - 0.5f).OnComplete(()=>{
+			wrongChoiceCover.DOFade(0f, wrongAnswerBlockDuration <= 1f ? wrongAnswerBlockDuration / 2f : 0.5f).SetDelay(wrongAnswerBlockDuration <= 1f ? wrongAnswerBlockDuration / 2f : wrongAnswerBlockDuration - 0.5f).OnComplete(()=>{
 				wrongChoiceCover.gameObject.SetActive(false);
 			});
 
@@ -608,7 +613,7 @@ public class GuessManager : SingletonMono<GuessManager>
 	void TimesUpCallBack()
 	{
 		AnalyticWrapper.LogEvent("GuessTimesUp", 
-			new KeyValuePair<string, string>("Try", (guessTry-1).ToString()),			
+			new KeyValuePair<string, string>("Try", (guessTry+1).ToString()),			
 			new KeyValuePair<string, string>("Item", answer.itemName)
 
 			);

@@ -7,7 +7,7 @@ using UnityEngine;
 public class LEGOColors
 {
     /// <summary>
-    /// Named subset of the codes in colors; some table keys (e.g. 315, 212, 40–49) have no enum
+    /// Named subset of the codes in colors; some table keys (e.g. 315, 40–49) have no enum
     /// member.
     /// </summary>
     public enum ColorCode
@@ -44,7 +44,7 @@ public class LEGOColors
         grey = 194,
         darkPurple = 199,
         whiteGrey = 208,
-        skyBlue2 = 218,
+        skyBlue2 = 212,
         purple2 = 221,
         pink2 = 222,
         yellowOrangeWhite = 226,

@@ -62,6 +62,10 @@ public class Loader : MonoBehaviour
     public void Loading(string text = "UPLOADING...")
     {
         loaderHint.text = text;
+        // Fade-outs still pending from FinishLoading would hide this load again, so they stop.
+        loaderBackground.DOKill();
+        loaderCore.DOKill();
+        loaderHint.DOKill();
         // Alpha restarts from zero so a call made during a fade-out still fades in fully.
         loaderBackground.color = loaderCore.color = new Color(1, 1, 1, 0);
         loaderHint.color = new Color(textColor.r, textColor.g, textColor.b, 0);

@@ -60,10 +60,11 @@ public class LocalizationText : MonoBehaviour
             dictionary1.Add("{0} MORE BRICK{1}", "至少移动 {0} {1}");
             dictionary1.Add("SAVE", "完成");
         }
-        // English adds no entries, so lookups return the keys themselves.
+        // English clears the table, so lookups return the keys themselves.
         if (lan == GameLanguage.Language_EN)
         {
             Debug.Log("language==" + lan);
+            dictionary1.Clear();
             //不做赋值
         }
     }

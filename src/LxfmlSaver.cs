@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using BuildingSystem;
@@ -58,11 +59,11 @@ public class LxfmlSaver
 
 
                 // Twelve values: three rotation rows, then the translation row (m30..m32), each to
-                // 25 decimal places.
-                string boneRow = "<Bone refID=\"" + refIdCounter + "\" transformation=\"" + m.m00.ToString("N25") + ", " + m.m01.ToString("N25") + ", " + m.m02.ToString("N25") + ", "
-                    + m.m10.ToString("N25") + ", " + m.m11.ToString("N25") + ", " + m.m12.ToString("N25") + ", "
-                    + m.m20.ToString("N25") + ", " + m.m21.ToString("N25") + ", " + m.m22.ToString("N25") + ", "
-                    + m.m30.ToString("N25") + ", " + m.m31.ToString("N25") + ", " + m.m32.ToString("N25") + "\">"
+                // 25 decimal places with a dot and no group separators, whatever the culture.
+                string boneRow = "<Bone refID=\"" + refIdCounter + "\" transformation=\"" + m.m00.ToString("F25", CultureInfo.InvariantCulture) + ", " + m.m01.ToString("F25", CultureInfo.InvariantCulture) + ", " + m.m02.ToString("F25", CultureInfo.InvariantCulture) + ", "
+                    + m.m10.ToString("F25", CultureInfo.InvariantCulture) + ", " + m.m11.ToString("F25", CultureInfo.InvariantCulture) + ", " + m.m12.ToString("F25", CultureInfo.InvariantCulture) + ", "
+                    + m.m20.ToString("F25", CultureInfo.InvariantCulture) + ", " + m.m21.ToString("F25", CultureInfo.InvariantCulture) + ", " + m.m22.ToString("F25", CultureInfo.InvariantCulture) + ", "
+                    + m.m30.ToString("F25", CultureInfo.InvariantCulture) + ", " + m.m31.ToString("F25", CultureInfo.InvariantCulture) + ", " + m.m32.ToString("F25", CultureInfo.InvariantCulture) + "\">"
                     + " </Bone>";
 
 

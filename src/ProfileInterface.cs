@@ -73,9 +73,9 @@ public class ProfileInterface : InterfaceController
     {
         if (refreshed)
         {
-            // Previews that fail return before the decrement, so one failure keeps modelLoading
-            // above zero and OnRefreshed never runs for that refresh.
-            if (modelLoading == 0)
+            // Every preview counts down, failed ones too. Late previews of an earlier refresh can
+            // take the count below zero.
+            if (modelLoading <= 0)
             {
                 OnRefreshed();
             }
@@ -94,7 +94,6 @@ public class ProfileInterface : InterfaceController
         {
             OnProfileShown();
         }
-        // The count comes back as -1 once every stage in starProgressionTable has been passed.
         starProgress.text = ProgressionManager.GetCurrentStarUnlockedBricks().ToString() + " / " + ProgressionManager.GuessUnlockableBricks.Count;
     }
 
@@ -198,6 +197,7 @@ public class ProfileInterface : InterfaceController
     }
     void OnGetModelPreviewCompleted(Exception exception, string modelId, string modelIdentifier, byte[] bytes)
     {
+        modelLoading--;
         if (exception != null)
         {
             Debug.LogWarning("Error getting preview [" + modelId + "] " + exception.Message);
@@ -236,8 +236,6 @@ public class ProfileInterface : InterfaceController
         }
         image.texture = answerData.thumbnail;
         itemData.OnThumbnailLoadCompleted();
-        // The decrement happens only on the success path, after the panel has been updated.
-        modelLoading--;
     }
 
     Texture2D CropThumbnail(byte[] bytes)

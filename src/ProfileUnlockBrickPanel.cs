@@ -117,13 +117,14 @@ new KeyValuePair<string, string>("Row", (row + 1).ToString()));
     {
         Destroy(giftBoxObject);
         profile.unlockBrickAnimation.Play();
-        // The handler is added and never removed, so it runs again on every later completion of
-        // the shared animation.
+        // The handler removes itself when it runs, so a later completion of the shared animation
+        // for another row does not reach this panel.
         profile.unlockBrickAnimation.OnAnimationCompleted += OnUnlockBrickAnimationCompelted;
     }
 
     public void OnUnlockBrickAnimationCompelted()
     {
+        profile.unlockBrickAnimation.OnAnimationCompleted -= OnUnlockBrickAnimationCompelted;
         var brick = profile.unlockBrickAnimation.brick;
         brick.transform.SetParent(brickTransform.transform, true);
         brick.transform.DOScale(this.brick.transform.localScale, 1);

@@ -187,14 +187,14 @@ public class ProgressionManager : SingletonMonoManager<ProgressionManager>
         {
             if (earnedStar < starProgressionTable[i])
             {
-                // Returns the number of completed stages. With 14 stars that is 2, and it is -1
-                // when all stages are done.
+                // Returns the number of completed stages. With 14 stars that is 2, and it is the
+                // number of stages when all are done.
                 return i;
             }
             else
                 earnedStar -= starProgressionTable[i];
         }
-        return -1;
+        return starProgressionTable.Count;
     }
 
     /// <summary>
@@ -231,7 +231,8 @@ public class ProgressionManager : SingletonMonoManager<ProgressionManager>
 
         float newEarnedStar = earnedStar + newStar;
 
-        int oldStageId = 0;
+        // Past every stage, the stage is one beyond the last.
+        int oldStageId = starProgressionTable.Count;
         float oldStageProgress = 0;
 
         for (int i = 0; i < starProgressionTable.Count; i++)
@@ -246,16 +247,17 @@ public class ProgressionManager : SingletonMonoManager<ProgressionManager>
                 earnedStar -= starProgressionTable[i];
         }
 
-        int newStageId = 0;
+        int newStageId = starProgressionTable.Count;
         float newStageProgress = 0;
+        newlyUnlockedBrickId = GuessUnlockableBricks[starProgressionTable.Count - 1];
 
         for (int i = 0; i < starProgressionTable.Count; i++)
         {
             if (newEarnedStar < starProgressionTable[i])
             {
                 newStageId = i;
-                // The newest unlocked brick belongs to the last completed stage, i - 1. The value
-                // stays unchanged if newEarnedStar passes every stage.
+                // The newest unlocked brick belongs to the last completed stage, i - 1. It is the
+                // last stage's brick if newEarnedStar passes every stage.
                 newlyUnlockedBrickId = i > 0 ? GuessUnlockableBricks[i - 1] : null;
                 newStageProgress = (float)newEarnedStar / (float)starProgressionTable[i];
                 break;

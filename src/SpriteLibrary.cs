@@ -158,7 +158,7 @@ public class SpriteLibrary : SingletonMono<SpriteLibrary>
         for (int i = answerList.Count - 1; i >= 0; --i)
         {
             Sprite tmp = answerList[i];
-            int random = Random.Range(0, i);
+            int random = Random.Range(0, i + 1);
             answerList[i] = answerList[random];
             answerList[random] = tmp;
         }

@@ -63,10 +63,11 @@ public class StarGauge : MonoBehaviour
     public void AnimateProgress(int newStars)
     {
         this.newStars = newStars;
+        starIndex = 0;
 
 		// Re-shows stars that MoveStar hid.
 		foreach (Image star in stars) {
-			star.gameObject.SetActive (true);
+			star.enabled = true;
 		}
 
         gameObject.SetActive(true);
@@ -172,6 +173,7 @@ public class StarGauge : MonoBehaviour
         targetRect.anchorMin = new Vector2(0, 1);
         targetRect.anchorMax = new Vector2(0, 1);
         Vector2 target = new Vector2(targetRect.anchoredPosition.x, Screen.height - targetRect.anchoredPosition.y);
+        Destroy(t);
 
         // Hides the original so only the flying copy shows.
         stars[index].enabled = false;

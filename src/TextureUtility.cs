@@ -39,10 +39,11 @@ public class TextureUtility : MonoBehaviour
     {
         int inputWidth = input.width;
         int inputHeight = input.height;
+        // Texture calls belong on the main thread, so the pixels are read before the worker starts.
+        Color[] pixels = input.GetPixels(inputWidth / 2 - width / 2, inputHeight / 2 - height / 2, width, height);
 
         Thread editThread = new Thread(
             new ThreadStart (()=> {
-                Color[] pixels = input.GetPixels(inputWidth / 2 - width / 2, inputHeight / 2 - height / 2, width, height);
                 OnWorkerDoneHandler worker = OnWorkerDone;
                 // Builds the texture back on the main thread through ThreadManager; onComplete
                 // runs there.

@@ -60,6 +60,7 @@ public class ThumbnailCamera : SingletonMono<ThumbnailCamera>
         screenShot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         screenShot.Apply();
         RenderTexture.active = null;
+        camera.targetTexture = null;
         RenderTexture.ReleaseTemporary(rt);
         ModelGhost.Instance.SetGhostByToggle();
         return screenShot;

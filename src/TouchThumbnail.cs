@@ -86,6 +86,12 @@ public class TouchThumbnail : MonoBehaviour
         thumbnailGraphics.gameObject.SetActive(false);
     }
 
+    void OnDestroy()
+    {
+        // The render texture is this object's own, so it goes with it.
+        Destroy(thumbnailTexture);
+    }
+
     void OnEnable()
     {
         Picker.OnBrickPickedup += OnPickup;

@@ -187,13 +187,13 @@ public class TutorialManager : SingletonMono<TutorialManager>
     bool BrickInPlace(Transform transform)
     {
         Vector3 position = transform.position;
-        Vector3 eulerAngles = transform.rotation.eulerAngles;
+        Quaternion eulerAngles = transform.rotation;
         
         switch (brickStage)
         {
             case 1:
-                // eulerAngles is a Vector3, so the Vector3 overload applies: the angles must be
-                // within 0.1 degrees combined.
+                // The rotation is a Quaternion, so the Quaternion overload applies: the rotation
+                // must be within 1 degree of the target angles, however its Euler angles read.
                 if (Fit(position, new Vector3(1.2f, 0.3f, 0.4f)) && Fit(eulerAngles, new Vector3(0, 0, 0))) return true;
                 if (Fit(position, new Vector3(-0.4f, 0.3f, -0.4f)) && Fit(eulerAngles, new Vector3(0, 180, 0))) return true;
                 break;
@@ -339,7 +339,8 @@ public class TutorialManager : SingletonMono<TutorialManager>
 
         if (FindObjectOfType<LXFMLData>() == null)
         {
-            gameObject.AddComponent<LXFMLData>();
+            // On an object of its own that outlives this scene, since the manager is destroyed below.
+            DontDestroyOnLoad(new GameObject("LXFMLData").AddComponent<LXFMLData>());
         }
         LXFMLData.Instance.buildSprite = buildSprite;
         LXFMLData.Instance.lxfmlData = LxfmlSaver.GenerateString(BrickManager.Instance.GetNonExcludedBrick());

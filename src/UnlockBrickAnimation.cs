@@ -219,6 +219,9 @@ public class UnlockBrickAnimation : MonoBehaviour
         if (testBrickIndex != lastIndex && brick != null)
         {
             Destroy(brick);
+            // Destroy acts at the end of the frame, so the reference is dropped here for the
+            // reload below.
+            brick = null;
         }
         if (brick == null)
         {

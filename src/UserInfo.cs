@@ -4,12 +4,6 @@
 [System.Serializable]
 public class UserInfo
 {
-    public string username
-    {
-        set;get;
-    }
-    public int score
-    {
-        set; get;
-    }
+    public string username;
+    public int score;
 }

@@ -68,13 +68,19 @@ public class BuilderTests
         Assert.Equal(0.32f, first.transform.position.y, 2);
         Assert.Equal(spawned + 1, BrickManager.Instance.bricks.Count);
         Assert.Contains(" rooted", game.Execute("show"));
+        // The camera eases onto the model's centre.
+        game.Execute("wait 2");
+        Assert.True((CameraOrbit.Instance.currentTarget - BrickManager.Instance.GetRootedBricksCenter()).magnitude < 0.05f);
 
         var second = Largest();
         var over = first.renderers[0].bounds.center;
         Carry(game, second, new Vector3(over.x, 0.32f, over.z), "key D");
         Assert.Contains(second, BrickManager.Instance.GetRootedBricks());
         Assert.False(Overlap(first, second));
-        Assert.NotEmpty(Picker.Instance.GetComponent<CollisionChecker>().collidedPairs);
+        var checker = Picker.Instance.GetComponent<CollisionChecker>();
+        Assert.NotEmpty(checker.collidedPairs);
+        // Each tested pose is recorded once, though the tester keeps reporting while the brick is held.
+        Assert.Equal(checker.checkedPairs.Distinct().Count(), checker.checkedPairs.Count);
 
         // A drop away from the base leaves the brick where it is, not rooted.
         var third = Largest();
@@ -100,6 +106,15 @@ public class BuilderTests
         game.Execute("wait 0.2");
         Assert.Contains(brick, BrickManager.Instance.GetRootedBricks());
 
+        // A finger the system cancels lets go of the brick it carried, and frees its slot.
+        var next = Largest();
+        game.Execute("touch down 0 " + At(next.GetComponentInChildren<BoxCollider>().transform.position));
+        game.Execute("wait 0.2");
+        Assert.Same(next, Picker.Instance.pickedBrick);
+        game.Execute("touch cancel 0 100 100");
+        Assert.Null(Picker.Instance.pickedBrick);
+        game.Execute("wait 0.2");
+
         float distance = CameraOrbit.Instance.distance;
         game.Execute("touch down 0 100 100");
         game.Execute("touch down 1 200 100");
@@ -115,6 +130,9 @@ public class BuilderTests
         Assert.Equal(8, ghost.Count);
         var spawned = BrickManager.Instance.bricks.Select(b => b.name).OrderBy(n => n);
         Assert.Equal(ghost.Select(g => g.designId).OrderBy(n => n), spawned);
+        // Spawning again adds bricks of a kind only up to three.
+        for (int i = 0; i < 3; i++) BrickSpawner.Instance.SpawnBricks();
+        Assert.All(BrickManager.Instance.bricks.GroupBy(b => (b.name, b.materialID)), kind => Assert.True(kind.Count() <= 3, kind.Key.ToString()));
 
         int shown = game.Execute("show").Split('\n').Count(l => l.Contains("RGBA"));
         Assert.Equal(8, shown);
@@ -122,6 +140,29 @@ public class BuilderTests
         Assert.DoesNotContain("RGBA", game.Execute("show"));
         game.Execute("click Ghost Toggle");
         Assert.Contains("RGBA", game.Execute("show"));
+    }
+
+    [Fact]
+    public void EveryNeighbourThatLeadsToTheRootIsFoundThoughTheyShareIt()
+    {
+        TestWorld.Start();
+        Connectable Piece(bool root)
+        {
+            var go = new GameObject();
+            go.isStatic = root;
+            var piece = go.AddComponent<Connectable>();
+            piece.Init();
+            return piece;
+        }
+        void Link(Connectable a, Connectable b) { a.connectedObjects.Add(b); b.connectedObjects.Add(a); }
+
+        // A brick bridging two bricks that stand on the base.
+        Connectable basePlate = Piece(true), left = Piece(false), right = Piece(false), bridge = Piece(false);
+        Link(left, basePlate);
+        Link(right, basePlate);
+        Link(bridge, left);
+        Link(bridge, right);
+        Assert.Equal(new[] { left, right }, bridge.GetRootedOrLargestConnectedObject());
     }
 
     [Fact]

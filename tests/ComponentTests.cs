@@ -30,12 +30,17 @@ public class ComponentTests
     {
         var game = BuilderTests.OpenBuilder("Animals", "Cat", false);
         var log = TestWorld.Log();
+        // Held or tilted, the device does not shake; a jolt does, at most once a second, and a
+        // reading that stays put is no shake on later seconds.
+        game.Execute("accel 0 -1 0");
+        game.Execute("wait 1");
         game.Execute("accel 1.2 0 -1");
         game.Execute("accel 2 0.5 0");
+        game.Execute("accel -2 0.5 0");
         game.Execute("wait 2.5");
-        game.Execute("accel 0 0 -1");
+        game.Execute("accel 0 -1 0");
         game.Execute("wait 1.5");
-        Assert.Equal(3, log.Count(l => l == "shake"));
+        Assert.Equal(2, log.Count(l => l == "shake"));
 
         var shader = GameObject.Find("Shader Gradient");
         game.Execute("set Strength 0.4");

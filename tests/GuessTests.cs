@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Player;
@@ -41,6 +42,28 @@ public class GuessTests
         Assert.Contains(ProgressionManager.GuessUnlockableBricks[0] + "(Clone)", screen);
         Assert.Equal(1, unlocksShown);
         Assert.Contains("button Arrow", screen);
+
+        // A second gauge run flies its stars from the first one again, and shows the others.
+        var guess = Object.FindObjectOfType<GuessManager>();
+        guess.starGauge.AnimateProgress(1);
+        game.Execute("wait 0.1");
+        Assert.Contains(EngineHost.LiveObjects, go => go.name == "0");
+        Assert.True(guess.starGauge.stars[1].enabled);
+        game.Execute("wait 1.5");
+
+        // Played again to its normal end, the model no longer calls back the rush that scored it.
+        var log = TestWorld.Log();
+        var playback = guess.GetComponent<LEGO.AnimManager>();
+        playback.Clear();
+        playback.Setup(new List<GameObject> { BuildingSystem.BrickSpawner.LoadBrickModel(3001, 21) });
+        playback.currentTime = 0;
+        playback.playing = true;
+        game.Execute("wait 1");
+        Assert.DoesNotContain(log, l => l.Contains("CompletedGuess"));
+
+        // The right answer, shuffled in, can come first.
+        var sprite = LXFMLData.Instance.buildSprite;
+        Assert.Contains(Enumerable.Range(0, 20), _ => SpriteLibrary.GetRandomAnswers(sprite, 4)[0] == sprite);
 
         game.Execute("click Arrow");
         game.Execute("wait 0.1");

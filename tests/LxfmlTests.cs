@@ -1,5 +1,8 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Xml;
 using BuildingSystem;
 using LEGO;
@@ -24,6 +27,10 @@ public class LxfmlTests
     public void SavedBricksReadBackAsTheSameBricksInTheSamePlaces()
     {
         TestWorld.Start();
+        // On a device whose culture writes a decimal comma, with brick types read afresh.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        ((IDictionary)typeof(BrickLoader).GetField("brickTypeCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         var data = new GameObject("LXFMLData").AddComponent<LXFMLData>();
         data.buildCategory = Category.None;
         data.buildSprite = Sprite.Placeholder("Duck");
@@ -32,7 +39,9 @@ public class LxfmlTests
             MakeBrick(3001, 21, new Vector3(0.4f, 0.32f, -0.4f), 0),
             MakeBrick(3004, 24, new Vector3(-1.2f, 1.28f, 0.4f), 90),
             MakeBrick(3021, 1, new Vector3(2f, 2.24f, 1.2f), 180),
+            MakeBrick(3001, 1, new Vector3(1000.4f, 0.32f, -0.4f), 0),
         };
+        Assert.Equal(new Vector3(3.16f, 0.92f, 1.56f), bricks[0].GetComponentInChildren<BoxCollider>().transform.localScale);
 
         var doc = new XmlDocument();
         doc.LoadXml(LxfmlSaver.GenerateString(bricks));
@@ -50,5 +59,23 @@ public class LxfmlTests
             Assert.True((bone.position - bricks[i].transform.position).magnitude < 1e-4f, "position of brick " + i);
             Assert.True(Quaternion.Angle(bone.rotation, bricks[i].transform.rotation) < 0.01f, "rotation of brick " + i);
         }
+        CultureInfo.CurrentCulture = culture;
+    }
+
+    [Fact]
+    public void AModelBuildsWithoutItsPartsThatHaveNoGeometryOrType()
+    {
+        TestWorld.Start();
+        var lxfml = new Lxfml();
+        foreach (var id in new[] { "3001", "99999" })
+        {
+            var part = new Lxfml.Brick.Part { designId = id, materials = new[] { 21 } };
+            part.bones.Add(new Lxfml.Brick.Part.Bone { rotation = Quaternion.identity });
+            var brick = new Lxfml.Brick { designId = id };
+            brick.parts.Add(part);
+            lxfml.bricks.Add(brick);
+        }
+        Assert.Equal("3001", ModelCreator.Instance.InstantiateLxfml(lxfml, null).Single().name);
+        Assert.Null(BrickLoader.GetBrickType(99999));
     }
 }

@@ -89,6 +89,13 @@ public class MenuTests
         var screen = game.Execute("show");
         Assert.Contains("slider SFX Slider: -3", screen);
         Assert.Contains("text   SFX Label: \"音量\"", screen);
+        // Switched to English after Chinese, a text keeps its key.
+        LocalizationText.Curlanguage = LocalizationText.GameLanguage.Language_EN;
+        LocalizationText.InitText();
+        string english = LocalizationText.GetLocalizeTextByKey("SFX");
+        LocalizationText.Curlanguage = LocalizationText.GameLanguage.Language_ZH;
+        LocalizationText.InitText();
+        Assert.Equal("SFX", english);
         Assert.Contains("toggle Rotation Button Toggle: off", screen);
         Assert.Single(ModelDataManager.Instance.ListAllModelInfo());
 

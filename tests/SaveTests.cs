@@ -35,8 +35,10 @@ public class SaveTests
         game.Execute("click Next");
         Assert.Contains("text   Upload Label: \"" + LocalizationText.GetLocalizeTextByKey("SAVE") + "\"", game.Execute("show"));
         var rooted = BrickManager.Instance.GetRootedBricks().Select(b => b.transform.position).ToList();
+        var thumbnails = ThumbnailCamera.Instance.GetComponent<Camera>();
         game.Execute("click Upload");
         game.Execute("wait 3");
+        Assert.Null(thumbnails.targetTexture);
         TestWorld.WaitFor(game, () => game.Execute("show").Contains("picture ModelImage"));
         Assert.Contains("Choose", EngineHost.LoadedScenes);
         Assert.Contains("picture ModelImage: 720x720", game.Execute("show"));
@@ -74,7 +76,7 @@ public class SaveTests
         var data = TestWorld.Start();
         var game = Menu.Open(data);
         var png = new Texture2D(64, 48).EncodeToPNG();
-        foreach (var item in new[] { "Elephant", "Fox", "Tiger", "Lion", "Frog", "Car", "Lamp", "Tree", "Rocket", "Cactus" })
+        foreach (var item in new[] { "Elephant", "Fox", "Tiger", "Lion", "Frog", "Car", "Lamp", "Tree", "Rocket", "Cactus", "Duck" })
             ModelDataManager.Instance.SaveModelFile("Animals", item, "<LXFML/>", png);
 
         game = BuilderTests.OpenBuilder("Animals", "Cat", false, data);
@@ -91,6 +93,8 @@ public class SaveTests
         Assert.False(ProgressionManager.CheckUnlocked("3298"));
         Assert.False(ProgressionManager.CheckUnlocked("30503"));
         Assert.Contains("92946(Clone) colour", game.Execute("show"));
+        // The duck's build has no panel, yet its preview counts: the profile finishes loading.
+        Assert.Contains("text   Star Progress: \"0 / 30\"", game.Execute("show"));
 
         game.Execute("click ModelImage");
         Assert.Contains("picture FullScreenImage: 1280x720", game.Execute("show"));

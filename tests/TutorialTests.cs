@@ -56,6 +56,8 @@ public class TutorialTests
         for (int i = 0; i < stages.Length; i++)
         {
             var brick = Spawned();
+            // Turned a hair past a full turn: its Euler angles read near 360, yet it fits.
+            if (i == 0) brick.perferedForward = Quaternion.Euler(0, -0.05f, 0) * Vector3.forward;
             PlaceAt(game, brick, stages[i].at, stages[i].rotate);
             Assert.False(ghosts[i].activeSelf, "ghost of stage " + (i + 1));
             if (i + 1 < ghosts.Length) Assert.True(ghosts[i + 1].activeSelf);
@@ -63,8 +65,11 @@ public class TutorialTests
         }
 
         Assert.True(CameraOrbit.Instance.autoRotate);
+        // With no data object left in the scenes, the tutorial makes its own for the guess.
+        Object.DestroyImmediate(LXFMLData.Instance.gameObject);
         game.Execute("wait 4");
         Assert.Contains("OnBoardingGuess", EngineHost.LoadedScenes);
+        Assert.True(LXFMLData.Instance != null);
         Assert.Equal("Duck", LXFMLData.Instance.buildSprite.name);
         game.Execute("wait 8");
         game.Execute("click " + GuessTests.Answer(true));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Xml;
 using System.Collections.Generic;
@@ -19,7 +20,8 @@ namespace BuildingSystem
             }
 
             // 没有就创建一个砖块类型
-            BrickType brickType = ParsePrimitivesXML(LoadXML(designID));
+            string xml = LoadXML(designID);
+            BrickType brickType = xml == null ? null : ParsePrimitivesXML(xml);
 
             // Only successful parses are cached, so a failed lookup retries on the next call.
             if (brickType != null)
@@ -117,25 +119,25 @@ namespace BuildingSystem
                         data.height = Convert.ToInt16(reader.Value) / 2;
                         break;
                     case "angle":
-                        data.angle = Convert.ToSingle(reader.Value);
+                        data.angle = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                     case "ax":
-                        data.axis.x = Convert.ToSingle(reader.Value);
+                        data.axis.x = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                     case "ay":
-                        data.axis.y = Convert.ToSingle(reader.Value);
+                        data.axis.y = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                     case "az":
-                        data.axis.z = Convert.ToSingle(reader.Value);
+                        data.axis.z = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                     case "tx":
-                        data.position.x = Convert.ToSingle(reader.Value);
+                        data.position.x = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                     case "ty":
-                        data.position.y = Convert.ToSingle(reader.Value);
+                        data.position.y = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                     case "tz":
-                        data.position.z = Convert.ToSingle(reader.Value);
+                        data.position.z = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                 }
             }
@@ -208,35 +210,35 @@ namespace BuildingSystem
                 {
                     case "sX":
                         // Sizes are doubled, so the file's values are half-extents.
-                        data.boxSize.x = Convert.ToSingle(reader.Value) * 2;
+                        data.boxSize.x = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture) * 2;
                         break;
                     case "sY":
-                        data.boxSize.y = Convert.ToSingle(reader.Value) * 2;
+                        data.boxSize.y = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture) * 2;
                         break;
                     case "sZ":
-                        data.boxSize.z = Convert.ToSingle(reader.Value) * 2;
+                        data.boxSize.z = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture) * 2;
                         break;
                     case "angle":
-                        data.angle = Convert.ToSingle(reader.Value);
+                        data.angle = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                     case "ax":
-                        data.rotationAxis.x = Convert.ToSingle(reader.Value);
+                        data.rotationAxis.x = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                     case "ay":
-                        data.rotationAxis.y = Convert.ToSingle(reader.Value);
+                        data.rotationAxis.y = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                     case "az":
-                        data.rotationAxis.z = Convert.ToSingle(reader.Value);
+                        data.rotationAxis.z = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                     case "tx":
                         // X is negated to move the file's coordinates into Unity's handedness.
-                        data.relPos.x = -Convert.ToSingle(reader.Value);
+                        data.relPos.x = -Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                     case "ty":
-                        data.relPos.y = Convert.ToSingle(reader.Value);
+                        data.relPos.y = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                     case "tz":
-                        data.relPos.z = Convert.ToSingle(reader.Value);
+                        data.relPos.z = Convert.ToSingle(reader.Value, CultureInfo.InvariantCulture);
                         break;
                 }
             }

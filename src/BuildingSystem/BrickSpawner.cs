@@ -77,14 +77,14 @@ namespace BuildingSystem
                 // 辅助模型
                 foreach (BrickInfo bInfo in ModelGhost.ghostBrickList)
                 {
-                    // Guided bricks are skipped once their count reaches 3; nothing shown here
-                    // increments the count.
+                    // Guided bricks are skipped once their count reaches 3; each spawn adds one.
                     if (spawnedBrickInfo.ContainsKey(bInfo) && spawnedBrickInfo[bInfo] >= 3)
                     {
                         continue;
                     }
 
                     var spawned = SpawnBrick(bInfo.designID, bInfo.materialID);
+                    spawnedBrickInfo[bInfo] = spawnedBrickInfo.ContainsKey(bInfo) ? spawnedBrickInfo[bInfo] + 1 : 1;
 
                     SetBrickPositionFromVolume(spawned);
                 }

@@ -95,13 +95,13 @@ namespace BuildingSystem
                 return;
             }
 
-            if (tester.hasCollided)
+            if (tester.hasCollided && currentPair != ConnectionPair.Empty)
             {
                 collidedPairs.Add(currentPair);
             }
 
-            // ConnectionPair.Empty marks that no pose has been tested yet, and it is not counted
-            // as checked.
+            // ConnectionPair.Empty marks that no pose is under test, and it is not counted as
+            // checked or collided.
             if (currentPair != ConnectionPair.Empty)
             {
                 checkedPairs.Add(currentPair);
@@ -111,10 +111,12 @@ namespace BuildingSystem
             tester.completed = false;
 
             // With nothing left to test, the connected colliders are switched off again; they stay
-            // on only while poses are being tested.
+            // on only while poses are being tested. The last pair is recorded once: later reports
+            // belong to no new pose.
             if (testStack.Count == 0)
             {
                 brick.SetConnectedColliderActive(false);
+                currentPair = ConnectionPair.Empty;
                 return;
             }
             else

@@ -136,7 +136,8 @@ namespace BuildingSystem
             int index = 0;
             int max = 0;
             // The closed list is shared across branches, so a piece reachable from two neighbours
-            // is counted only in the first branch walked.
+            // is counted only in the first branch walked. A root never joins it, so every branch
+            // that reaches a root is reported.
             foreach (Connectable connected in connectedObjects)
             {
                 if (closed.Contains(connected))
@@ -172,12 +173,12 @@ namespace BuildingSystem
             {
                 return count;
             }
-            closed.Add(connectable);
 
             if (connectable.isRoot)
             {
                 return -1;
             }
+            closed.Add(connectable);
 
             count++;
 

@@ -111,9 +111,8 @@ namespace BuildingSystem
             }
 
             potentialPairs.Sort(delegate (ConnectionPair left, ConnectionPair right) {
-                // The difference is rounded to an int, so pairs whose squared distances differ by
-                // less than 0.5 compare equal and keep no set order.
-                return Mathf.RoundToInt(left.GetWorldDistanceSqr(Camera.main.transform.position) - right.GetWorldDistanceSqr(Camera.main.transform.position));
+                // Nearest to the camera first.
+                return left.GetWorldDistanceSqr(Camera.main.transform.position).CompareTo(right.GetWorldDistanceSqr(Camera.main.transform.position));
             });
 
             if (Config.Instance.drawNode)

@@ -58,15 +58,15 @@ namespace BuildingSystem
         }
 
         /// <summary>
-        /// Falls back to the nearest detached brick on screen within brickPickDistance. It always
-        /// measures from the mouse position, not the cursorPosition argument.
+        /// Falls back to the nearest detached brick on screen within brickPickDistance, measured
+        /// from the cursor position (the tracked finger on a touch screen).
         /// </summary>
         Brick GetClosestBrick(Vector2 cursorPosition)
         {
             float dist = float.MaxValue;
             Brick ret = null;
             Vector2 screenPos = Vector2.zero;
-            Vector2 input = Input.mousePosition;
+            Vector2 input = cursorPosition;
             foreach (Brick brick in BrickManager.Instance.GetDetachedBricks())
             {
                 screenPos = Camera.main.WorldToScreenPoint(brick.transform.position);
@@ -152,6 +152,7 @@ namespace BuildingSystem
                         OnFingerDown(touch);
                         break;
                     case TouchPhase.Ended:
+                    case TouchPhase.Canceled:
                         OnFingerUp(touch);
                         break;
                     default:
@@ -218,6 +219,12 @@ namespace BuildingSystem
         void OnFirstFingerDown()
         {
             isDown = true;
+            // A finger that refills the first slot while the second is held starts a new pinch
+            // baseline too.
+            if (Input.touchCount >= 2)
+            {
+                lastFingerDistance = (Input.GetTouch(0).position - Input.GetTouch(1).position).magnitude;
+            }
             if (hittedBrick != null && hittedBrick.pickable)
             {
                 Picker.Instance.PickUp(hittedBrick, inputRaycastInfo.hit.point);

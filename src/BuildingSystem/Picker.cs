@@ -90,6 +90,7 @@ namespace BuildingSystem
 
 
             // Clear first, because any stored results belong to the previously held brick.
+            lastPair = ConnectionPair.Empty;
             collisionChecker.Clear();
             collisionChecker.SetCollisionTester(collisionTester);
 

@@ -21,10 +21,10 @@ namespace BuildingSystem
         // convert relative transform data to world transform data
         public void ConvertToWorld(Transform transform)
         {
-            // Treats the stored values as relative to the given transform. Rotation composes only
-            // with its local rotation.
+            // Treats the stored values as relative to the given transform; the rotation is
+            // applied after the transform's world rotation.
             position = transform.TransformPoint(position);
-            rotation = rotation * transform.localRotation;
+            rotation = transform.rotation * rotation;
             scale = transform.TransformVector(scale);
         }
     }

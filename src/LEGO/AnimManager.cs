@@ -60,8 +60,8 @@ namespace LEGO {
                 SetTime(currentTime);
             }
 
-            // The finished latch fires rushFeedback once. feedback is set only by the rush path,
-            // so a normal end never calls back.
+            // The finished latch fires rushFeedback once. feedback is set only by the rush path
+            // and cleared by Setup, so a normal end never calls back.
             if (Mathf.Approximately(currentTime, totalTime) && !finished)
             {
                 playing = false;
@@ -99,6 +99,7 @@ namespace LEGO {
         public void Setup(List<GameObject>   bricks) {
 			float accumTime = 0;
             finished = false;
+            feedback = false;
 
 			modelMaterials.Clear();
             

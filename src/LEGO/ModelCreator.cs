@@ -42,6 +42,7 @@ namespace LEGO {
 						if( prefab == null )
 						{
 							Debug.LogError( "Missing FBX -> " + designId );
+							continue;
 						}
 						prefabs[designId] = prefab;
 					}

@@ -25,6 +25,14 @@ namespace DG
             instance.tweens.Add(tween);
         }
 
+        // Kills the running tweens of one target; returns how many.
+        internal static int Kill(object target, bool complete)
+        {
+            var running = instance == null ? new List<Tween>() : instance.tweens.FindAll(t => t.target == target && !t.killed && !t.completed);
+            running.ForEach(t => t.Kill(complete));
+            return running.Count;
+        }
+
         void Update()
         {
             // A copy, so tweens made by callbacks wait for the next frame.
@@ -370,6 +378,11 @@ namespace DG.Tweening
         {
             float d = (to - from) % 360f;
             return d > 180f ? d - 360f : d < -180f ? d + 360f : d;
+        }
+
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            return TweenDriver.Kill(target, complete);
         }
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)

@@ -44,7 +44,7 @@ namespace UnityEngine
     }
 
     /// <summary>Set by the start program from typed commands; Down and Up last one frame, as do a finger's
-    /// Began, Moved and Ended phases (a held finger is Stationary on later frames).</summary>
+    /// Began, Moved, Ended and Canceled phases (a held finger is Stationary on later frames).</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
@@ -76,8 +76,9 @@ namespace UnityEngine
         public static void ReleaseMouse() { mouseHeld = false; mouseUp = true; }
         public static void Scroll(float delta) => scroll = delta;
 
-        /// <summary>Puts finger `id` down (Began), moves it (Moved) or lifts it (Ended). The first finger
-        /// down, while it stays down, also stands for the mouse: pointer position and button 0.</summary>
+        /// <summary>Puts finger `id` down (Began), moves it (Moved), lifts it (Ended) or has the system cancel
+        /// it (Canceled). The first finger down, while it stays down, also stands for the mouse: pointer
+        /// position and button 0.</summary>
         public static void Finger(int id, TouchPhase phase, Vector2 position)
         {
             int i = fingers.FindIndex(t => t.fingerId == id);
@@ -91,7 +92,7 @@ namespace UnityEngine
             if (phase == TouchPhase.Began && mouseFinger < 0) { mouseFinger = id; PressMouse(); }
             if (id != mouseFinger) return;
             MoveMouse(position);
-            if (phase == TouchPhase.Ended) { mouseFinger = -1; ReleaseMouse(); }
+            if (phase >= TouchPhase.Ended) { mouseFinger = -1; ReleaseMouse(); }
         }
 
         internal static void EndFrame()
@@ -99,7 +100,7 @@ namespace UnityEngine
             down.Clear(); up.Clear();
             mouseDown = mouseUp = false;
             scroll = 0;
-            fingers.RemoveAll(t => t.phase == TouchPhase.Ended);
+            fingers.RemoveAll(t => t.phase >= TouchPhase.Ended);
             for (int i = 0; i < fingers.Count; i++)
                 fingers[i] = new Touch { fingerId = fingers[i].fingerId, position = fingers[i].position, phase = TouchPhase.Stationary };
         }
