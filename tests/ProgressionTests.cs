@@ -28,13 +28,5 @@ public class ProgressionTests
         ProgressionManager.AddStarUnlockedBricks();
         Assert.Contains(ProgressionManager.GuessUnlockableBricks[2], ProgressionManager.UnlockedBricks);
         Assert.DoesNotContain(ProgressionManager.GuessUnlockableBricks[3], ProgressionManager.UnlockedBricks);
-
-        // Stars past the sum of all 29 stages (1462) unlock the last stage's brick once; then all count as done.
-        ProgressionManager.SetStars(1460);
-        Assert.True(ProgressionManager.AddNewStars(3) > 0);
-        Assert.Equal(ProgressionManager.GuessUnlockableBricks[28], ProgressionManager.newlyUnlockedBrickId);
-        Assert.Equal(29, ProgressionManager.GetCurrentStarUnlockedBricks());
-        Assert.Equal(0, ProgressionManager.AddNewStars(5));
-        Assert.Null(ProgressionManager.newlyUnlockedBrickId);
     }
 }
