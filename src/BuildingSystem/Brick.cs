@@ -46,8 +46,6 @@ namespace BuildingSystem
 
             // use the object name to find design id
             brickType = BrickLoader.GetBrickType(int.Parse(name));
-            // Self-assignment; the ID set by the spawner or clone before Init stays as it was.
-            materialID = materialID;
             nodes = brickType.connectionPoints;
 
             // Decoration children are destroyed before renderers are collected so they never
@@ -160,11 +158,11 @@ namespace BuildingSystem
 
         void DestroyDecoration()
         {
-            Regex materialDetection = new Regex("Decoration");
+            Regex decorationDetection = new Regex("Decoration");
 
             foreach (Transform child in transform)
             {
-                if (materialDetection.Match(child.name).Success)
+                if (decorationDetection.Match(child.name).Success)
                 {
                     Destroy(child.gameObject);
                 }

@@ -175,8 +175,8 @@ namespace BuildingSystem
                     // Studs are spaced 0.8 units, offset 0.4 to the cell centre; x runs in
                     // negative X before rotation.
                     var pos = data.position + rotation * (new Vector3(-.8f * x, 0, +.8f * y) + delta);
-                    // Field type 23 maps to node type 1, every other type to 0.
-                    result.Add(new Node(pos, up, right, (Node.Type)(data.type == 23 ? 1 : 0))
+                    // Field type 23 maps to a male node, every other type to a female one.
+                    result.Add(new Node(pos, up, right, data.type == 23 ? Node.Type.Male : Node.Type.Female)
                     {
                         nodeType = int.Parse(fieldData[0])
                     });

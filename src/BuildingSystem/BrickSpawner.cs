@@ -32,12 +32,11 @@ namespace BuildingSystem
             /// </summary>
             public static implicit operator BrickInfo(LEGO.BrickInfo info)
             {
-                var brickInfo = new BrickInfo
+                return new BrickInfo
                 {
                     designID = int.Parse(info.designId),
                     materialID = info.materialId
                 };
-                return brickInfo;
             }
         }
 

@@ -156,7 +156,7 @@ namespace BuildingSystem
                 }
             }
 
-            if (disconnectables.Count == 0 && (Object)largestDisconnectable != null)
+            if (disconnectables.Count == 0 && largestDisconnectable != null)
             {
                 disconnectables.Add(largestDisconnectable);
             }

@@ -65,23 +65,23 @@ namespace BuildingSystem
         /// </summary>
         public List<T> GetRootedConnectables<T>()
         {
-            List<T> comp = new List<T>();
+            List<T> result = new List<T>();
             List<T> ignores = new List<T>();
 
             foreach (Connectable connectable in staticConnectables)
             {
-                T[] t = connectable.GetComponentsInChildren<T>();
-                foreach (T t2 in t)
+                T[] components = connectable.GetComponentsInChildren<T>();
+                foreach (T component in components)
                 {
-                    if (ignores.Contains(t2))
+                    if (ignores.Contains(component))
                     {
                         continue;
                     }
-                    comp.Add(t2);
+                    result.Add(component);
                 }
             }
 
-            return comp;
+            return result;
         }
 
         /// <summary>

@@ -66,11 +66,10 @@ namespace BuildingSystem
             float dist = float.MaxValue;
             Brick ret = null;
             Vector2 screenPos = Vector2.zero;
-            Vector2 input = cursorPosition;
             foreach (Brick brick in BrickManager.Instance.GetDetachedBricks())
             {
                 screenPos = Camera.main.WorldToScreenPoint(brick.transform.position);
-                float d = Vector2.Distance(screenPos, input);
+                float d = Vector2.Distance(screenPos, cursorPosition);
                 if (d < Config.Instance.brickPickDistance && d < dist)
                 {
                     dist = d;
