@@ -110,7 +110,7 @@ namespace LEGO {
 				switch(playbackColorMode) {
 					case PlaybackColorMode.Shifted:
 						var mat = brick.GetComponentInChildren<Renderer>().sharedMaterial;
-						if(ContainsColor(modelMaterials, mat) == -1) {
+						if(IndexOfColor(modelMaterials, mat) == -1) {
 							modelMaterials.Add(mat);
 						}
 					break;
@@ -147,7 +147,7 @@ namespace LEGO {
 				foreach (var brick in bricks) {
 					var mat = brick.GetComponentInChildren<Renderer>().sharedMaterial;
 
-					int index = ContainsColor(modelMaterials, mat);
+					int index = IndexOfColor(modelMaterials, mat);
 
 					int nextIndex = (index + 1) % modelMaterials.Count;
 					var nextMat = modelMaterials[nextIndex];
@@ -221,7 +221,7 @@ namespace LEGO {
 		/// Matches on both name and colour and returns the last matching index. Returns -1 for a
 		/// null material or when nothing matches.
 		/// </summary>
-		private int ContainsColor(List<Material> searchList, Material mat)
+		private int IndexOfColor(List<Material> searchList, Material mat)
 		{
 			if( mat == null ) {
 				Debug.LogWarning("Mat is null");

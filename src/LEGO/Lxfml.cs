@@ -33,13 +33,13 @@ namespace LEGO {
 				public string designId;
 				public int[] materials;
 				public int[] decorations;
-				public HashSet<Brick.Part.Bone> bones = new HashSet<Brick.Part.Bone>();
+				public HashSet<Bone> bones = new HashSet<Bone>();
 			}
 
 			public int refId;
 			public string designId;
 			public int order;
-			public HashSet<Brick.Part> parts = new HashSet<Brick.Part>();
+			public HashSet<Part> parts = new HashSet<Part>();
 		}
 
 		public HashSet<BrickGroup> groups = new HashSet<BrickGroup>();

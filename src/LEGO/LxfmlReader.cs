@@ -11,7 +11,7 @@ namespace LEGO {
         /// appended to lxfml, which must be non-null, and LXFMLData.Instance is set as a side
         /// effect.
         /// </summary>
-        public static bool ReadLxfml(XmlDocument lxfmlDoc, ref global::LEGO.Lxfml lxfml, bool readGroups = false)
+        public static bool ReadLxfml(XmlDocument lxfmlDoc, ref Lxfml lxfml, bool readGroups = false)
         {
 
             bool isSuccess = false;
@@ -75,7 +75,7 @@ namespace LEGO {
                     foreach (var node in bricksList)
                     {
                         var bNode = (XmlNode)node;
-                        var brick = new global::LEGO.Lxfml.Brick();
+                        var brick = new Lxfml.Brick();
 
                         brick.refId = Convert.ToInt32(bNode.Attributes["refID"].Value);
                         brick.designId = bNode.Attributes["designID"].Value;
@@ -90,7 +90,7 @@ namespace LEGO {
                         foreach (var part in partsList)
                         {
                             var pNode = (XmlNode)part;
-                            var mPart = new global::LEGO.Lxfml.Brick.Part();
+                            var mPart = new Lxfml.Brick.Part();
                             mPart.refId = Convert.ToInt32(pNode.Attributes["refID"].Value);
                             mPart.designId = pNode.Attributes["designID"].Value;
                             // materials is required. decoration is optional, and decorations stays
@@ -107,7 +107,7 @@ namespace LEGO {
                             foreach (var bone in bonesList)
                             {
                                 var boneNode = (XmlNode)bone;
-                                var mBone = new global::LEGO.Lxfml.Brick.Part.Bone();
+                                var mBone = new Lxfml.Brick.Part.Bone();
                                 mBone.refId = Convert.ToInt32(boneNode.Attributes["refID"].Value);
 
                                 // transformation must hold at least 12 comma-separated floats.
@@ -141,7 +141,7 @@ namespace LEGO {
                         {
                             var gNode = (XmlNode)group;
                             var groupNode = gNode.SelectSingleNode("Group");
-                            var mGroup = new global::LEGO.Lxfml.BrickGroup();
+                            var mGroup = new Lxfml.BrickGroup();
                             mGroup.partRefs = StringToIntArray(groupNode.Attributes["partRefs"].Value.Split(','));
                             lxfml.groups.Add(mGroup);
                         }

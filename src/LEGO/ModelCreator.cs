@@ -46,7 +46,7 @@ namespace LEGO {
 						}
 						prefabs[designId] = prefab;
 					}
-					GameObject obj = GameObject.Instantiate( prefab ) as GameObject;
+					GameObject obj = GameObject.Instantiate( prefab );
 
 					GameObject.Destroy(obj.GetComponent<Animation>());
 					SanitizeName(obj);
@@ -88,8 +88,7 @@ namespace LEGO {
 				string name = obj.name;
 				if (!char.IsNumber(name[name.Length - 1]))
 				{
-					string newName = name.Remove(name.Length - 7, 7);
-					obj.name = newName;
+					obj.name = name.Remove(name.Length - 7, 7);
 				}
 			}
 		}

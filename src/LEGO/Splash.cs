@@ -29,8 +29,8 @@ namespace LEGO {
             var xmlDocument = new XmlDocument();
             // A null resolver stops external DTDs and entities from being fetched.
             xmlDocument.XmlResolver = null;
-            TextAsset Tex = (TextAsset)Resources.Load("splash", typeof(TextAsset));
-            xmlDocument.LoadXml(Tex.text);
+            TextAsset splashFile = (TextAsset)Resources.Load("splash", typeof(TextAsset));
+            xmlDocument.LoadXml(splashFile.text);
             
             // A malformed file throws here rather than returning false.
             if (LxfmlReader.ReadLxfml(xmlDocument, ref lxfml))
@@ -91,7 +91,7 @@ namespace LEGO {
             else
             {
                 SceneManager.LoadScene("Choose");
-                print("================="); ;
+                print("=================");
             }
         }
 
