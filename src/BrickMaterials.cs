@@ -84,8 +84,7 @@ public class BrickMaterials
 		{
 			// Without its own renderer, only direct children are painted. Children whose names
 			// start with "Decoration" are hidden instead.
-			var a = obj.transform;
-			foreach (Transform child in a)
+			foreach (Transform child in obj.transform)
 			{
 
 				Renderer rendererC = child.gameObject.GetComponent<Renderer>();

@@ -40,16 +40,16 @@ public class Drawer : SingletonMono<Drawer> {
     public static void DrawPoint(Vector2 screenPoint, Color color, float diameter) {
         GameObject go;
         // Reuse a pooled point before instantiating a new one.
-        if (SingletonMono<Drawer>.Instance.queue.Count > 0) {
-            go = SingletonMono<Drawer>.Instance.queue.Dequeue();
+        if (Instance.queue.Count > 0) {
+            go = Instance.queue.Dequeue();
         }
         else {
-            go = Instantiate(SingletonMono<Drawer>.Instance.pointPrefab);
+            go = Instantiate(Instance.pointPrefab);
         }
 
         go.transform.position = screenPoint;
         go.SetActive(true);
-        go.transform.SetParent(SingletonMono<Drawer>.Instance.transform, false);
+        go.transform.SetParent(Instance.transform, false);
 
         // The prefab must contain an Image somewhere in its hierarchy.
         Image img = go.GetComponentInChildren<Image>();
@@ -57,7 +57,7 @@ public class Drawer : SingletonMono<Drawer> {
         img.rectTransform.sizeDelta = new Vector2(diameter, diameter);
 
         // Tracked here so the next OnRenderObject hides and pools it.
-        SingletonMono<Drawer>.Instance.list.Add(go);
+        Instance.list.Add(go);
 
     }
 }

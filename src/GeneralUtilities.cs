@@ -85,32 +85,31 @@ public static class GeneralUtilities {
     /// Expects a unit quaternion. The matrix is the transpose of Unity's Matrix4x4.Rotate(q), so it
     /// suits row vectors.
     /// </summary>
-    public static Matrix4x4 RotationQuarternion(Quaternion q) {
-        float num = q.x + q.x;
-        float num2 = q.y + q.y;
-        float num3 = q.z + q.z;
-        float num4 = q.x * num;
-        float num5 = q.x * num2;
-        float num6 = q.x * num3;
-        float num7 = q.y * num2;
-        float num8 = q.y * num3;
-        float num9 = q.z * num3;
-        float num10 = q.w * num;
-        float num11 = q.w * num2;
-        float num12 = q.w * num3;
-        Matrix4x4 result;
-        result = new Matrix4x4();
-        result[0, 0] = 1f - (num7 + num9);
-        result[0, 1] = num5 + num12;
-        result[0, 2] = num6 - num11;
+    public static Matrix4x4 RotationQuaternion(Quaternion q) {
+        float x2 = q.x + q.x;
+        float y2 = q.y + q.y;
+        float z2 = q.z + q.z;
+        float xx = q.x * x2;
+        float xy = q.x * y2;
+        float xz = q.x * z2;
+        float yy = q.y * y2;
+        float yz = q.y * z2;
+        float zz = q.z * z2;
+        float wx = q.w * x2;
+        float wy = q.w * y2;
+        float wz = q.w * z2;
+        Matrix4x4 result = new Matrix4x4();
+        result[0, 0] = 1f - (yy + zz);
+        result[0, 1] = xy + wz;
+        result[0, 2] = xz - wy;
         result[0, 3] = 0f;
-        result[1, 0] = num5 - num12;
-        result[1, 1] = 1f - (num4 + num9);
-        result[1, 2] = num8 + num10;
+        result[1, 0] = xy - wz;
+        result[1, 1] = 1f - (xx + zz);
+        result[1, 2] = yz + wx;
         result[1, 3] = 0f;
-        result[2, 0] = num6 + num11;
-        result[2, 1] = num8 - num10;
-        result[2, 2] = 1f - (num4 + num7);
+        result[2, 0] = xz + wy;
+        result[2, 1] = yz - wx;
+        result[2, 2] = 1f - (xx + yy);
         result[2, 3] = 0f;
         result[3, 0] = 0f;
         result[3, 1] = 0f;

@@ -10,7 +10,7 @@ public static class ISynchronizeInvokeExtension
     public static IAsyncResult BeginInvoke(this ISynchronizeInvoke synchronizeInvoke,
                                        Delegate method, object[] args)
     {
-        return SingletonMono<ThreadManager>.Instance.BeginInvoke(method, args);
+        return ThreadManager.Instance.BeginInvoke(method, args);
     }
 
     /// <summary>
@@ -19,6 +19,6 @@ public static class ISynchronizeInvokeExtension
     public static void Invoke(this ISynchronizeInvoke synchronizeInvoke,
                                     Action method, object[] args)
     {
-        SingletonMono<ThreadManager>.Instance.Invoke(method, args);
+        ThreadManager.Instance.Invoke(method, args);
     }
 }

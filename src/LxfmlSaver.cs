@@ -52,7 +52,7 @@ public class LxfmlSaver
 
                 // Transposed so each rotation axis sits in a row; row 3 then carries the
                 // translation with w = 1.
-                Matrix4x4 m = GeneralUtilities.RotationQuarternion(q).transpose;
+                Matrix4x4 m = GeneralUtilities.RotationQuaternion(q).transpose;
 
                 Vector4 pos = new Vector4() { x = -bTr.position.x, y = bTr.position.y, z = bTr.position.z, w = 1f };
                 m.SetRow(3, pos);

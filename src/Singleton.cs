@@ -6,12 +6,12 @@ public class Singleton<T> where T : new()
         get
         {
             // Creates the single T lazily with its parameterless constructor on first read.
-            if (Singleton<T>._instance == null)
+            if (_instance == null)
             {
-                Singleton<T>._instance = default(T) != null ? default(T) : new T();
+                _instance = new T();
             }
 
-            return Singleton<T>._instance;
+            return _instance;
         }
     }
 }

@@ -7,11 +7,11 @@ using UnityEngine.UI;
 /// </summary>
 public class TableRow : MonoBehaviour
 {
-    public UnityEngine.UI.Text nameLabel; // Text component to display name
-    public UnityEngine.UI.Text scoreLabel; // Text component to display score
-    public UnityEngine.UI.Text guessesLabel; // Text component to display guesses
-    public UnityEngine.UI.Text toGuessLabel; // Text component to display what is left to guess
-    public UnityEngine.UI.Text creationsLabel; // Text component to display creations
+    public Text nameLabel; // Text component to display name
+    public Text scoreLabel; // Text component to display score
+    public Text guessesLabel; // Text component to display guesses
+    public Text toGuessLabel; // Text component to display what is left to guess
+    public Text creationsLabel; // Text component to display creations
 
     // Method to set up data in the table row
     public void SetupData(string name, string score, string guesses, string toGuess, string creations)

@@ -47,7 +47,7 @@ public class TextureUtility : MonoBehaviour
                 OnWorkerDoneHandler worker = OnWorkerDone;
                 // Builds the texture back on the main thread through ThreadManager; onComplete
                 // runs there.
-                SingletonMono<ThreadManager>.Instance.InvokeOnMainThread(worker, pixels, width, height, onComplete);
+                ThreadManager.Instance.InvokeOnMainThread(worker, pixels, width, height, onComplete);
             })
         );
         editThread.Start();

@@ -20,8 +20,7 @@ public class backgroundMusic : MonoBehaviour {
         GameObject music = GameObject.Find("Music");
         if (music == null)
         {
-            GameObject audio;
-            audio = Instantiate(Music, transform.position, Quaternion.identity);
+            GameObject audio = Instantiate(Music, transform.position, Quaternion.identity);
             audio.transform.SetParent(transform);
             audio.name = "Music";
         }

@@ -79,7 +79,7 @@ public class HelperTests
         Assert.Equal(new Vector3(1, 2, 3), GeneralUtilities.AbsVector3(new Vector3(-1, 2, -3)));
 
         var q = Quaternion.Euler(10, 70, -30);
-        var rotation = GeneralUtilities.RotationQuarternion(q);
+        var rotation = GeneralUtilities.RotationQuaternion(q);
         var expected = Matrix4x4.TRS(Vector3.zero, q, Vector3.one).transpose;
         for (int i = 0; i < 16; i++) Assert.Equal(expected[i / 4, i % 4], rotation[i / 4, i % 4], 4);
 
