@@ -59,7 +59,7 @@ public class AWSAPI : MonoBehaviour {
 		{
 			if (_lambdaClient == null)
 			{
-				_lambdaClient = new Amazon.Lambda.AmazonLambdaClient(Credentials, RegionEndpoint.EUWest1);
+				_lambdaClient = new AmazonLambdaClient(Credentials, RegionEndpoint.EUWest1);
 			}
 
 			return _lambdaClient;
@@ -90,11 +90,11 @@ public class AWSAPI : MonoBehaviour {
 					using (var sr = new StreamReader(result.Response.Payload)) {
 						// Rewinds the payload so it is read from the start.
 						result.Response.Payload.Position = 0;
-						var r = sr.ReadToEnd();
+						var json = sr.ReadToEnd();
 
 						// JsonUtility maps fields by name, so ModelInfoAdapter's field names must
 						// match the response keys.
-						var info = JsonUtility.FromJson<ModelInfoAdapter>(r);
+						var info = JsonUtility.FromJson<ModelInfoAdapter>(json);
 						var modelInfo = new ModelInfo{
 							uuid = info.BuildId,
 							createdAt = info.CreationTime,

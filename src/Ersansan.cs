@@ -107,8 +107,7 @@ public class Ersansan
 	{
 		get
 		{
-			int adLimitTime = 60;
-			return adLimitTime;
+			return 60;
 		}
     }
 
@@ -116,8 +115,7 @@ public class Ersansan
     {
         get
         {
-            int adLimitTime = 90;
-            return adLimitTime;
+            return 90;
         }
     }
 

@@ -14,7 +14,7 @@ public class LoadingVideoAdsProcess : MonoBehaviour {
 			// Created on first use from the SDK's prefab and kept across scene loads.
 			if (_instance == null)
 			{
-				_instance = (Instantiate(CytarenSdk.Instance.loadingAdPref) as LoadingVideoAdsProcess);
+				_instance = Instantiate(CytarenSdk.Instance.loadingAdPref);
 				DontDestroyOnLoad(_instance);
 			}
 			return _instance;

@@ -18,8 +18,7 @@ public class MengGongChang
     {
         get
         {
-            int adLimitTime = 30;
-            return adLimitTime;
+            return 30;
         }
     }
 

@@ -19,7 +19,7 @@ public class SaveTests
     public void SaveNeedsFiveRootedBricksThenStoresTheBuildAndShowsItOnTheProfile()
     {
         var data = TestWorld.Start();
-        LocalizationText.dictionary1.Clear();
+        LocalizationText.translations.Clear();
         var game = BuilderTests.OpenBuilder("Animals", "Cat", false, data);
         SnapBricks(game, 2);
         game.Execute("click Next");
