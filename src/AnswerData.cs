@@ -60,8 +60,7 @@ public class AnswerData : ScriptableObject
         }
         get
         {
-            var t = PlayerPrefs.GetInt(name);
-            return (t == 1);
+            return PlayerPrefs.GetInt(name) == 1;
         }
     }
 
@@ -103,14 +102,14 @@ public class AnswerData : ScriptableObject
 
     public Sprite GetRandomSpriteWithGhost()
     {
-        var t = new List<SpriteInfo>();
+        var ghostInfos = new List<SpriteInfo>();
         for (var j = 0; j < spriteInfos.Length; j++)
         {
-            if (spriteInfos[j].hasGhost) t.Add(spriteInfos[j]);
+            if (spriteInfos[j].hasGhost) ghostInfos.Add(spriteInfos[j]);
         }
 
         // Throws when no entry has a ghost, so check HasGhost first.
-        return t[UnityEngine.Random.Range(0, t.Count)].sprite;
+        return ghostInfos[UnityEngine.Random.Range(0, ghostInfos.Count)].sprite;
     }
 
     public ColorTag GetColorTag(Sprite sprite)

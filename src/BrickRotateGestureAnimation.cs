@@ -104,7 +104,7 @@ public class BrickRotateGestureAnimation : MonoBehaviour
 
         ghostBrick.transform.rotation = startRotation;
         // Placed one unit above the last brick.
-        ghostBrick.transform.position = BuildingSystem.BrickSpawner.Instance.lastBrick.transform.position + new Vector3(0, 1, 0);
+        ghostBrick.transform.position = BuildingSystem.BrickSpawner.Instance.lastBrick.transform.position + Vector3.up;
 
         touchTime = time;
     }

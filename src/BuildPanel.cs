@@ -108,16 +108,16 @@ public class BuildPanel : MonoBehaviour
     public void Flip()
     {
         modelMask.gameObject.SetActive(false);
-        (itemBackground.transform as RectTransform).rotation = Quaternion.Euler(0, 0, 0);
+        itemBackground.transform.rotation = Quaternion.identity;
 
-        (itemBackground.transform as RectTransform).DOLocalRotate(new Vector3(0, 90, 0), 1).OnComplete(delegate
+        itemBackground.transform.DOLocalRotate(new Vector3(0, 90, 0), 1).OnComplete(delegate
         {
             // The tween callback only sets a flag; Update finishes the work.
             flipCompelted = true;
             itemBackground.gameObject.SetActive(false);
             modelMask.gameObject.SetActive(true);
-            (modelMask.transform.parent as RectTransform).rotation = Quaternion.Euler(0, 270, 0);
-            (modelMask.transform.parent as RectTransform).DOLocalRotate(new Vector3(0, 360, 0), 1);
+            modelMask.transform.parent.rotation = Quaternion.Euler(0, 270, 0);
+            modelMask.transform.parent.DOLocalRotate(new Vector3(0, 360, 0), 1);
         });
     }
 

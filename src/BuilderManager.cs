@@ -37,7 +37,7 @@ public class BuilderManager : SingletonMono<BuilderManager>
 
     private void Update()
     {
-        cameraOrbit.SmoothSetTarget(SingletonMonoManager<BrickManager>.Instance.GetRootedBricksCenter());
+        cameraOrbit.SmoothSetTarget(BrickManager.Instance.GetRootedBricksCenter());
     }
 
     private void OnBrickSnapped(Brick brick)
@@ -51,8 +51,8 @@ public class BuilderManager : SingletonMono<BuilderManager>
 
         snappedBrick.Add(brick);
 
-        GameObject brickObject = SingletonMono<BrickSpawner>.Instance.SpawnBrick(brick.brickType.designID, brick.materialID);
-        SingletonMono<BrickSpawner>.Instance.SetBrickPositionFromVolume(brickObject);
+        GameObject brickObject = BrickSpawner.Instance.SpawnBrick(brick.brickType.designID, brick.materialID);
+        BrickSpawner.Instance.SetBrickPositionFromVolume(brickObject);
         
     }
     

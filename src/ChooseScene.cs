@@ -92,7 +92,7 @@ public class ChooseScene : SingletonMono<ChooseScene>
 
 
 
-    public ChooseScene.State currentState;
+    public State currentState;
 
     Stack<State> previousStates;
 
@@ -128,8 +128,8 @@ public class ChooseScene : SingletonMono<ChooseScene>
             Debug.Log("LXFMLData.Instance.buildCategory--------------" + LXFMLData.Instance.buildCategory);
             AnalyticWrapper.LogEvent("CategoryChosen", new KeyValuePair<string, string>("Category", LXFMLData.Instance.buildCategory.ToString()));
         }
-        Debug.Log("ChooseScene.State.ChooseItem--------------------" + ChooseScene.State.ChooseItem);
-        SwitchToInterface(ChooseScene.State.ChooseItem);
+        Debug.Log("ChooseScene.State.ChooseItem--------------------" + State.ChooseItem);
+        SwitchToInterface(State.ChooseItem);
 
         if (category == 0)
         {
@@ -142,8 +142,8 @@ public class ChooseScene : SingletonMono<ChooseScene>
 
             for (int i = 0; i < itemInterface.GetComponent<ItemsInterface>().Animals.Count; i++)
             {
-                bool isNew = PlayerPrefs.GetInt("Animals_" + itemInterface.GetComponent<ItemsInterface>().Animals[i].name, 0) == 1;
-                itemInterface.GetComponent<ItemsInterface>().Animals[i].transform.GetChild(0).gameObject.SetActive(!isNew);
+                bool isUnlocked = PlayerPrefs.GetInt("Animals_" + itemInterface.GetComponent<ItemsInterface>().Animals[i].name, 0) == 1;
+                itemInterface.GetComponent<ItemsInterface>().Animals[i].transform.GetChild(0).gameObject.SetActive(!isUnlocked);
             }
         }
         else if (category == 1)
@@ -155,8 +155,8 @@ public class ChooseScene : SingletonMono<ChooseScene>
 
             for (int i = 0; i < itemInterface.GetComponent<ItemsInterface>().Things.Count; i++)
             {
-                bool isNew = PlayerPrefs.GetInt("Things_" + itemInterface.GetComponent<ItemsInterface>().Things[i].name, 0) == 1;
-                itemInterface.GetComponent<ItemsInterface>().Things[i].transform.GetChild(0).gameObject.SetActive(!isNew);
+                bool isUnlocked = PlayerPrefs.GetInt("Things_" + itemInterface.GetComponent<ItemsInterface>().Things[i].name, 0) == 1;
+                itemInterface.GetComponent<ItemsInterface>().Things[i].transform.GetChild(0).gameObject.SetActive(!isUnlocked);
             }
         }
         else
@@ -168,8 +168,8 @@ public class ChooseScene : SingletonMono<ChooseScene>
 
             for (int i = 0; i < itemInterface.GetComponent<ItemsInterface>().Building.Count; i++)
             {
-                bool isNew = PlayerPrefs.GetInt("Buildings_" + itemInterface.GetComponent<ItemsInterface>().Building[i].name, 0) == 1;
-                itemInterface.GetComponent<ItemsInterface>().Building[i].transform.GetChild(0).gameObject.SetActive(!isNew);
+                bool isUnlocked = PlayerPrefs.GetInt("Buildings_" + itemInterface.GetComponent<ItemsInterface>().Building[i].name, 0) == 1;
+                itemInterface.GetComponent<ItemsInterface>().Building[i].transform.GetChild(0).gameObject.SetActive(!isUnlocked);
             }
         }
 

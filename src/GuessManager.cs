@@ -150,29 +150,28 @@ public class GuessManager : SingletonMono<GuessManager>
 
 
 
-		string lxfm = ModelDataManager.Instance.presetModelData.GetRandomModel();
-		PrepareBuildReplay(lxfm);
+		PrepareBuildReplay(ModelDataManager.Instance.presetModelData.GetRandomModel());
 	}
 
 
 	void PrepareBuildReplay(string lxfmlData)
 	{
-		Lxfml lxml = new Lxfml();
+		Lxfml lxfml = new Lxfml();
 
 		XmlDocument doc = new XmlDocument();
 		try
 		{
 			doc.LoadXml(lxfmlData);
-			if (LxfmlReader.ReadLxfml(doc, ref lxml, false))
+			if (LxfmlReader.ReadLxfml(doc, ref lxfml, false))
 			{
 				OptionSetup();
 
-				GameObject lego = new GameObject("Model");
+				GameObject model = new GameObject("Model");
 
-				camControl.model = lego;
+				camControl.model = model;
 				camControl.getBricks = true;
 
-				List<GameObject> bricks = ModelCreator.Instance.InstantiateLxfml(lxml, lego, true);
+				List<GameObject> bricks = ModelCreator.Instance.InstantiateLxfml(lxfml, model, true);
 				// The list is sorted before the null check below, so a null return from
 				// InstantiateLxfml throws here rather than reaching the warning branch.
 				bricks.Sort(new BrickCompare());
@@ -180,22 +179,22 @@ public class GuessManager : SingletonMono<GuessManager>
 				if (bricks != null)
 				{
 					mngr = GetComponent<AnimManager>();
-					float _time;
+					float buildTime;
 
 
 					// Caps the build-up at maxGameTime: with 1s per brick and a 30s cap, 20 bricks
 					// get 20s at 1s apart, while 60 bricks get 30s at 0.5s apart.
 					if (bricks.Count < maxGameTime / gameTimePerBrick)
 					{
-						_time = gameTimePerBrick * bricks.Count;
+						buildTime = gameTimePerBrick * bricks.Count;
 						mngr.sequenceDelay = gameTimePerBrick;
 					}
 					else
 					{
-						_time = maxGameTime;
+						buildTime = maxGameTime;
 						mngr.sequenceDelay = maxGameTime / bricks.Count;
 					}
-					leftTime = _time + bonusTime;
+					leftTime = buildTime + bonusTime;
 					totalTime = leftTime;
 
 					// Both values are doubled after adding bonusTime, so the countdown runs twice
@@ -438,8 +437,8 @@ public class GuessManager : SingletonMono<GuessManager>
 
 
 		// In the tutorial the result is still computed, but no analytics event is logged.
-		TutorialManager tm = FindObjectOfType<TutorialManager>();
-		if(tm != null)
+		TutorialManager tutorialManager = FindObjectOfType<TutorialManager>();
+		if(tutorialManager != null)
 		{
 			return;
 		}
@@ -741,7 +740,7 @@ public class GuessManager : SingletonMono<GuessManager>
 		GetComponent<AudioSource>().clip = backClip;
 		GetComponent<AudioSource>().Play();
 
-		UnityEngine.SceneManagement.SceneManager.LoadScene("Choose");
+		SceneManager.LoadScene("Choose");
 	}
 
 	public void OnCancelGuess()
@@ -781,7 +780,7 @@ public class GuessManager : SingletonMono<GuessManager>
 
 		screenFader.DOFade(1, 0.2f).SetDelay(delay).OnComplete(() =>{
 			
-			UnityEngine.SceneManagement.SceneManager.LoadScene("Choose");
+			SceneManager.LoadScene("Choose");
 			print("=================");
 		});
 	}
@@ -800,7 +799,7 @@ public class GuessManager : SingletonMono<GuessManager>
 
 		screenFader.DOFade(1, 0.2f).SetDelay(delay).OnComplete(() =>
 		{
-			UnityEngine.SceneManagement.SceneManager.LoadScene("Playback");
+			SceneManager.LoadScene("Playback");
 		});
 	}
 

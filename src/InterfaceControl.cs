@@ -61,7 +61,7 @@ public class InterfaceControl : MonoBehaviour
             Camera.main.backgroundColor = camColor;
             // The thumbnail camera gets the same background as the main camera, so saved previews
             // match the scene.
-            SingletonMono<ThumbnailCamera>.Instance.SetBackgroundColor(camColor);
+            ThumbnailCamera.Instance.SetBackgroundColor(camColor);
             itemBoard.color = SpriteLibrary.GetCategoryColor(LXFMLData.Instance.buildCategory);
         }
     }
@@ -70,7 +70,7 @@ public class InterfaceControl : MonoBehaviour
     {   
         // Input is released only after the bricks are spawned on the first frame.
         Pause = false;
-        SingletonMono<BrickSpawner>.Instance.SpawnBricks();
+        BrickSpawner.Instance.SpawnBricks();
         GetComponent<AudioSource>().clip = dropSound;
         GetComponent<AudioSource>().Play();
     }
@@ -97,7 +97,7 @@ public class InterfaceControl : MonoBehaviour
         // the menu scene loads.
         AnalyticWrapper.LogEvent("QuitBuilder",
         new KeyValuePair<string, string>("Duration", Time.timeSinceLevelLoad.ToString()),
-        new KeyValuePair<string, string>("BrickPlaced", SingletonMono<BuilderManager>.Instance.snappedBrick.Count.ToString()),
+        new KeyValuePair<string, string>("BrickPlaced", BuilderManager.Instance.snappedBrick.Count.ToString()),
         new KeyValuePair<string, string>("IsGuideMode", ItemsInterface.isGuidedMode.ToString())
         );
         // Pause stays true through the scene change, so the build scene stops taking input while
@@ -151,15 +151,15 @@ public class InterfaceControl : MonoBehaviour
         {
             // Saving needs at least five rooted bricks. Below that, the label counts how many are
             // still missing and the button stays disabled.
-            int maxDepth = SingletonMonoManager<BrickManager>.Instance.GetRootedBricks().Count;
-            if(maxDepth >= 5){
+            int rootedBrickCount = BrickManager.Instance.GetRootedBricks().Count;
+            if(rootedBrickCount >= 5){
                 uploadLabel.text = LocalizationText.GetLocalizeTextByKey("SAVE");
                 uploadButton.interactable = true;
             }else{
                 // Example: 3 rooted bricks gives 5 - 3 = 2, so the label reads "2 MORE BRICKS".
                 // With 4 the plural suffix is dropped.
-                int depthDiff = 5 - maxDepth;
-                uploadLabel.text = string.Format(LocalizationText.GetLocalizeTextByKey("{0} MORE BRICK{1}"), depthDiff, depthDiff <= 1 ? string.Empty : LocalizationText.GetLocalizeTextByKey("S"));
+                int missingBrickCount = 5 - rootedBrickCount;
+                uploadLabel.text = string.Format(LocalizationText.GetLocalizeTextByKey("{0} MORE BRICK{1}"), missingBrickCount, missingBrickCount <= 1 ? string.Empty : LocalizationText.GetLocalizeTextByKey("S"));
                 uploadButton.interactable = false;
             }
         }
@@ -169,7 +169,7 @@ public class InterfaceControl : MonoBehaviour
         // "Build time" is rounded to whole seconds here, while Quit logs it unformatted.
         AnalyticWrapper.LogEvent("ModelUpload",
         new KeyValuePair<string, string>("Build time", Time.timeSinceLevelLoad.ToString("N0")),
-        new KeyValuePair<string, string>("Brick placed", SingletonMono<BuilderManager>.Instance.snappedBrick.Count.ToString()),
+        new KeyValuePair<string, string>("Brick placed", BuilderManager.Instance.snappedBrick.Count.ToString()),
         new KeyValuePair<string, string>("Overwrite", OverwriteInterface.overwrite.ToString()),
         new KeyValuePair<string, string>("IsGuideMode", ItemsInterface.isGuidedMode.ToString())
         );
@@ -178,7 +178,7 @@ public class InterfaceControl : MonoBehaviour
         GetComponent<AudioSource>().Play();
         NextUiPlane.gameObject.SetActive(false);
         // The scene stays paused with the panel hidden until OnUploadComplete runs.
-        SingletonMonoManager<BrickManager>.Instance.StartUpload(OnUploadComplete);
+        BrickManager.Instance.StartUpload(OnUploadComplete);
     }
 
     public void OnUploadComplete()
@@ -200,13 +200,13 @@ public class InterfaceControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Formats seconds as "MM : SS". Example: 125 gives min = 5 and minutes = (125 - 5) / 60 = 2,
-    /// so "02 : 05". The variable named min holds the seconds part.
+    /// Formats seconds as "MM : SS". Example: 125 gives secondsPart = 5 and minutes = (125 - 5) / 60
+    /// = 2, so "02 : 05".
     /// </summary>
     string SecondToStringFormat(int seconds)
     {
-        int min = seconds % 60;
-        return AddZero(((seconds - min) / 60).ToString()) + " : " + AddZero(min.ToString());
+        int secondsPart = seconds % 60;
+        return AddZero(((seconds - secondsPart) / 60).ToString()) + " : " + AddZero(secondsPart.ToString());
     }
     /// <summary>
     /// Pads single characters only. Three-digit minutes pass through unchanged, and a negative

@@ -114,7 +114,7 @@ public class ItemsInterface : InterfaceController
 
             if (LXFMLData.Instance != null)
             {
-                SingletonMono<ChooseScene>.Instance.PlayClickSound();
+                ChooseScene.Instance.PlayClickSound();
                 LXFMLData.Instance.buildSprite = image.sprite;
                 AnswerData itemAnswerData = SpriteLibrary.GetAnswerData(image.sprite);
 
@@ -155,14 +155,14 @@ public class ItemsInterface : InterfaceController
     {
         CytarenSdk.PlayVideo(() =>
         {
-            GameObject categoryName = image.transform.parent.parent.parent.parent.gameObject;
-            if (categoryName.name == "Animal Items")
+            GameObject categoryItems = image.transform.parent.parent.parent.parent.gameObject;
+            if (categoryItems.name == "Animal Items")
             {
                 PlayerPrefs.SetInt("Animals_" + image.name, 1);
                 image.transform.GetChild(0).gameObject.SetActive(false);
 
             }
-            else if (categoryName.name == "Things Items")
+            else if (categoryItems.name == "Things Items")
             {
                 PlayerPrefs.SetInt("Things_" + image.name, 1);
                 image.transform.GetChild(0).gameObject.SetActive(false);

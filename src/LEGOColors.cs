@@ -153,6 +153,6 @@ public class LEGOColors
 
         // Any colour not in the table maps to 1 (white), so a miss cannot be told apart from real
         // white.
-        return 1;
+        return (int)ColorCode.white;
     }
 }

@@ -44,7 +44,7 @@ public class ProfileInterface : InterfaceController
 
     float verticalNormalizedPosition;
 
-    bool refreshed;
+    bool refreshing;
 
     void OnEnable()
     {
@@ -53,9 +53,9 @@ public class ProfileInterface : InterfaceController
     void Awake()
     {
         allItems = new List<Sprite>();
-        allItems.AddRange(SingletonMono<SpriteLibrary>.Instance.animals);
-        allItems.AddRange(SingletonMono<SpriteLibrary>.Instance.things);
-        allItems.AddRange(SingletonMono<SpriteLibrary>.Instance.buildings);
+        allItems.AddRange(SpriteLibrary.Instance.animals);
+        allItems.AddRange(SpriteLibrary.Instance.things);
+        allItems.AddRange(SpriteLibrary.Instance.buildings);
         itemPanels = new Dictionary<string, BuildPanel>();
         CreateAllItemPanels();
 
@@ -66,12 +66,12 @@ public class ProfileInterface : InterfaceController
     int modelLoading = 0;
 
     /// <summary>
-    /// Refresh sets refreshed before any preview arrives, so OnRefreshed waits until every
+    /// Refresh sets refreshing before any preview arrives, so OnRefreshed waits until every
     /// requested preview has counted modelLoading back down to zero.
     /// </summary>
     void Update()
     {
-        if (refreshed)
+        if (refreshing)
         {
             // Every preview counts down, failed ones too. Late previews of an earlier refresh can
             // take the count below zero.
@@ -87,8 +87,8 @@ public class ProfileInterface : InterfaceController
     }
     void OnRefreshed()
     {
-        SingletonMono<ChooseScene>.Instance.uploading.gameObject.SetActive(false);
-        refreshed = false;
+        ChooseScene.Instance.uploading.gameObject.SetActive(false);
+        refreshing = false;
 
         if (OnProfileShown != null)
         {
@@ -105,9 +105,9 @@ public class ProfileInterface : InterfaceController
         buildPanels = new List<BuildPanel>();
         // The order animals, buildings, things sets the row numbers and which build-unlock brick
         // each row gets; allItems in Awake uses a different order.
-        FillItemPanel(SingletonMono<SpriteLibrary>.Instance.animals);
-        FillItemPanel(SingletonMono<SpriteLibrary>.Instance.buildings);
-        FillItemPanel(SingletonMono<SpriteLibrary>.Instance.things);
+        FillItemPanel(SpriteLibrary.Instance.animals);
+        FillItemPanel(SpriteLibrary.Instance.buildings);
+        FillItemPanel(SpriteLibrary.Instance.things);
     }
     void FillItemPanel(Sprite[] sprites)
     {
@@ -175,16 +175,16 @@ public class ProfileInterface : InterfaceController
         // a refresh loads new previews.
         Resources.UnloadUnusedAssets();
 
-        List<ModelInfo> modelInfos = SingletonMono<ModelDataManager>.Instance.ListAllModelInfo();
+        List<ModelInfo> modelInfos = ModelDataManager.Instance.ListAllModelInfo();
         // This is set before the requests start so that callbacks which complete at once still
         // decrement from the full count.
         modelLoading = modelInfos.Count;
-        SingletonMono<ChooseScene>.Instance.uploading.gameObject.SetActive(true);
+        ChooseScene.Instance.uploading.gameObject.SetActive(true);
         foreach (var modelInfo in modelInfos)
         {
-            SingletonMono<ModelDataManager>.InstanceDirect.GetModelPreview(modelInfo.uuid, modelInfo.itemId, OnGetMoedelPreviewWorkerCallback);
+            ModelDataManager.InstanceDirect.GetModelPreview(modelInfo.uuid, modelInfo.itemId, OnGetMoedelPreviewWorkerCallback);
         }
-        refreshed = true;
+        refreshing = true;
     }
     /// <summary>
     /// Preview callbacks can arrive off the main thread, and Unity objects may only be touched on
@@ -193,7 +193,7 @@ public class ProfileInterface : InterfaceController
     void OnGetMoedelPreviewWorkerCallback(Exception exception, string modelId, string modelIdentifier, byte[] bytes)
     {
         OnGetModelPreviewCompletedHandler methodDelegate = OnGetModelPreviewCompleted;
-        SingletonMono<ThreadManager>.InstanceDirect.InvokeOnMainThread(methodDelegate, exception, modelId, modelIdentifier, bytes);
+        ThreadManager.InstanceDirect.InvokeOnMainThread(methodDelegate, exception, modelId, modelIdentifier, bytes);
     }
     void OnGetModelPreviewCompleted(Exception exception, string modelId, string modelIdentifier, byte[] bytes)
     {
@@ -221,21 +221,20 @@ public class ProfileInterface : InterfaceController
             fader.gameObject.SetActive(false);
         });
         loader.FinishLoading();
-        BuildPanel itemData = itemPanels[modelIdentifier];
-        itemData.modelUUID = modelId;
-        itemData.fullScreenImageData = bytes;
-        RawImage image = itemData.modelImage;
+        BuildPanel itemPanel = itemPanels[modelIdentifier];
+        itemPanel.modelUUID = modelId;
+        itemPanel.fullScreenImageData = bytes;
+        RawImage image = itemPanel.modelImage;
         image.gameObject.SetActive(true);
         AnswerData answerData = SpriteLibrary.GetAnswerData(modelIdentifier);
         // A cached thumbnail is reused unless this is the model that was just built, whose
         // thumbnail must be cropped again from the new bytes.
         if (answerData.thumbnail == null || answerData == SpriteLibrary.newlyBuilt)
         {
-            Texture2D texture = CropThumbnail(bytes);
-            answerData.thumbnail = texture;
+            answerData.thumbnail = CropThumbnail(bytes);
         }
         image.texture = answerData.thumbnail;
-        itemData.OnThumbnailLoadCompleted();
+        itemPanel.OnThumbnailLoadCompleted();
     }
 
     Texture2D CropThumbnail(byte[] bytes)
@@ -297,7 +296,7 @@ public class ProfileInterface : InterfaceController
         fullScreenTexture = new Texture2D(0, 0);
         fullScreenTexture.LoadImage(bytes);
 
-        SingletonMono<ChooseScene>.Instance.backButton.SetActive(false);
+        ChooseScene.Instance.backButton.SetActive(false);
         fullScreenCloseButton.SetActive(true);
 
         fullScreenImageParent.gameObject.SetActive(true);
@@ -330,7 +329,7 @@ public class ProfileInterface : InterfaceController
 
     public void HideFullscreenImage()
     {
-        SingletonMono<ChooseScene>.Instance.backButton.SetActive(true);
+        ChooseScene.Instance.backButton.SetActive(true);
         fullScreenCloseButton.SetActive(false);
 
         fullScreenImageParent.DOMove(originalFSPosition, 0.5f);

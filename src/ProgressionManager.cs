@@ -259,7 +259,7 @@ public class ProgressionManager : SingletonMonoManager<ProgressionManager>
                 // The newest unlocked brick belongs to the last completed stage, i - 1. It is the
                 // last stage's brick if newEarnedStar passes every stage.
                 newlyUnlockedBrickId = i > 0 ? GuessUnlockableBricks[i - 1] : null;
-                newStageProgress = (float)newEarnedStar / (float)starProgressionTable[i];
+                newStageProgress = newEarnedStar / starProgressionTable[i];
                 break;
             }
             else

@@ -18,7 +18,7 @@ public class SettingsInterface : InterfaceController
 		sfxSlider.value =		PlayerPrefs.GetFloat("SFXVolume");
 		musicSlider.value =		PlayerPrefs.GetFloat("MusicVolume");
         // The key stores "off", so 0, which is also the unset default, shows the toggle on.
-        rotationButton.isOn = PlayerPrefs.GetInt("RotationButtonOff") == 0 ? true : false;
+        rotationButton.isOn = PlayerPrefs.GetInt("RotationButtonOff") == 0;
 	}
         
     public void SetSFXVolume(float value)
@@ -43,12 +43,12 @@ public class SettingsInterface : InterfaceController
 
     public void SetRotationButton(bool isOn)
     {
-        PlayerPrefs.SetInt("RotationButtonOff", isOn == true ? 0 : 1);
+        PlayerPrefs.SetInt("RotationButtonOff", isOn ? 0 : 1);
     }
 
 	public void SetAudio(bool isOn){
-		AudioListener.volume = isOn == true ? 1 : 0;
-		PlayerPrefs.SetInt ("Audio", isOn == true ? 1 : 0);
+		AudioListener.volume = isOn ? 1 : 0;
+		PlayerPrefs.SetInt ("Audio", isOn ? 1 : 0);
 	}
 
 	public void WipePlayerPref()

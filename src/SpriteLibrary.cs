@@ -138,7 +138,7 @@ public class SpriteLibrary : SingletonMono<SpriteLibrary>
         List<Sprite> answerList = new List<Sprite>();
 
         answerList.Add(correctAnswer);
-        System.Collections.Generic.List<UnityEngine.Sprite> spriteList = tagToSpriteList[GetColorTag(correctAnswer)];
+        List<Sprite> spriteList = tagToSpriteList[GetColorTag(correctAnswer)];
         for (int i = 1; i < limit; i++)
         {
             Sprite sprite = spriteList[Random.Range(0, spriteList.Count)];
@@ -206,13 +206,13 @@ public class SpriteLibrary : SingletonMono<SpriteLibrary>
 	{
 		switch (category) {
 		case Category.Animals:
-			return SearchSprite (SingletonMono<SpriteLibrary>.Instance.animals, spriteName);
+			return SearchSprite (Instance.animals, spriteName);
 		case Category.Things:
-			return SearchSprite (SingletonMono<SpriteLibrary>.Instance.things, spriteName);
+			return SearchSprite (Instance.things, spriteName);
 		case Category.Buildings:
-			return SearchSprite (SingletonMono<SpriteLibrary>.Instance.buildings, spriteName);
+			return SearchSprite (Instance.buildings, spriteName);
 		case Category.Vehicles:
-			return SearchSprite (SingletonMono<SpriteLibrary>.Instance.vehicles, spriteName);
+			return SearchSprite (Instance.vehicles, spriteName);
 		default:
 			return null;
 		}

@@ -52,7 +52,7 @@ public class ThumbnailCamera : SingletonMono<ThumbnailCamera>
         Camera camera = GetComponent<Camera>();
         RenderTexture rt = RenderTexture.GetTemporary(Screen.width, Screen.height, 24, RenderTextureFormat.ARGB32);
         camera.targetTexture = rt;
-        GetComponent<Camera>().Render();
+        camera.Render();
         // ReadPixels copies from RenderTexture.active, so the render target must be active before
         // reading.
         RenderTexture.active = rt;
@@ -70,7 +70,6 @@ public class ThumbnailCamera : SingletonMono<ThumbnailCamera>
     {
         Bounds modelBounds = modelParent.GetModelBounds();
         longestLength = modelBounds.GetLongestLength();
-        Vector3 size = modelBounds.size;
         Vector3 center = modelBounds.center;
 
         // Moves back along the view axis from the start position by longestLength *

@@ -59,7 +59,7 @@ public class TouchThumbnail : MonoBehaviour
         // Gives 0 at distanceMin and 1 at distanceMax. The square root favours the near end: 0.25
         // becomes 0.5, and with the defaults the scale is Lerp(1, 0.1, 0.5) = 0.55.
         float normalizedDistance = (orbit.distance - orbit.distanceMin) / (orbit.distanceMax - orbit.distanceMin);
-        normalizedDistance = Mathf.Sqrt(normalizedDistance) / 1.0f;
+        normalizedDistance = Mathf.Sqrt(normalizedDistance);
 
         float normalizedScale = Mathf.Lerp(maxScale, minScale, normalizedDistance);
 

@@ -187,39 +187,39 @@ public class TutorialManager : SingletonMono<TutorialManager>
     bool BrickInPlace(Transform transform)
     {
         Vector3 position = transform.position;
-        Quaternion eulerAngles = transform.rotation;
+        Quaternion rotation = transform.rotation;
         
         switch (brickStage)
         {
             case 1:
                 // The rotation is a Quaternion, so the Quaternion overload applies: the rotation
                 // must be within 1 degree of the target angles, however its Euler angles read.
-                if (Fit(position, new Vector3(1.2f, 0.3f, 0.4f)) && Fit(eulerAngles, new Vector3(0, 0, 0))) return true;
-                if (Fit(position, new Vector3(-0.4f, 0.3f, -0.4f)) && Fit(eulerAngles, new Vector3(0, 180, 0))) return true;
+                if (Fit(position, new Vector3(1.2f, 0.3f, 0.4f)) && Fit(rotation, new Vector3(0, 0, 0))) return true;
+                if (Fit(position, new Vector3(-0.4f, 0.3f, -0.4f)) && Fit(rotation, new Vector3(0, 180, 0))) return true;
                 break;
             case 2:
-                if (Fit(position, new Vector3(0.4f, 0.6f, 0.4f)) && Fit(eulerAngles, new Vector3(0, 0, 0))) return true;
-                if (Fit(position, new Vector3(0.4f, 0.6f, -0.4f)) && Fit(eulerAngles, new Vector3(0, 90, 0))) return true;
-                if (Fit(position, new Vector3(-0.4f, 0.6f, -0.4f)) && Fit(eulerAngles, new Vector3(0, 180, 0))) return true;
-                if (Fit(position, new Vector3(-0.4f, 0.6f, 0.4f)) && Fit(eulerAngles, new Vector3(0, 270, 0))) return true;
+                if (Fit(position, new Vector3(0.4f, 0.6f, 0.4f)) && Fit(rotation, new Vector3(0, 0, 0))) return true;
+                if (Fit(position, new Vector3(0.4f, 0.6f, -0.4f)) && Fit(rotation, new Vector3(0, 90, 0))) return true;
+                if (Fit(position, new Vector3(-0.4f, 0.6f, -0.4f)) && Fit(rotation, new Vector3(0, 180, 0))) return true;
+                if (Fit(position, new Vector3(-0.4f, 0.6f, 0.4f)) && Fit(rotation, new Vector3(0, 270, 0))) return true;
                 break;
             case 3:
-                if (Fit(position, new Vector3(1.2f, 1.6f, 0.4f)) && Fit(eulerAngles, new Vector3(0, 0, 0))) return true;
-                if (Fit(position, new Vector3(-1.2f, 1.6f, -0.4f)) && Fit(eulerAngles, new Vector3(0, 180, 0))) return true;
+                if (Fit(position, new Vector3(1.2f, 1.6f, 0.4f)) && Fit(rotation, new Vector3(0, 0, 0))) return true;
+                if (Fit(position, new Vector3(-1.2f, 1.6f, -0.4f)) && Fit(rotation, new Vector3(0, 180, 0))) return true;
                 break;
             case 4:
-                if (Fit(position, new Vector3(2f, 2.56f, 0.4f)) && Fit(eulerAngles, new Vector3(0, 0, 0))) return true;
-                if (Fit(position, new Vector3(0.4f, 2.56f, -0.4f)) && Fit(eulerAngles, new Vector3(0, 180, 0))) return true;
+                if (Fit(position, new Vector3(2f, 2.56f, 0.4f)) && Fit(rotation, new Vector3(0, 0, 0))) return true;
+                if (Fit(position, new Vector3(0.4f, 2.56f, -0.4f)) && Fit(rotation, new Vector3(0, 180, 0))) return true;
                 break;
             case 5:
-                if (Fit(position, new Vector3(1.2f, 2.88f, 0.4f)) && Fit(eulerAngles, new Vector3(0, 0, 0))) return true;
-                if (Fit(position, new Vector3(1.2f, 2.88f, -0.4f)) && Fit(eulerAngles, new Vector3(0, 90, 0))) return true;
-                if (Fit(position, new Vector3(0.4f, 2.88f, -0.4f)) && Fit(eulerAngles, new Vector3(0, 180, 0))) return true;
-                if (Fit(position, new Vector3(0.4f, 2.88f, 0.4f)) && Fit(eulerAngles, new Vector3(0, 270, 0))) return true;
+                if (Fit(position, new Vector3(1.2f, 2.88f, 0.4f)) && Fit(rotation, new Vector3(0, 0, 0))) return true;
+                if (Fit(position, new Vector3(1.2f, 2.88f, -0.4f)) && Fit(rotation, new Vector3(0, 90, 0))) return true;
+                if (Fit(position, new Vector3(0.4f, 2.88f, -0.4f)) && Fit(rotation, new Vector3(0, 180, 0))) return true;
+                if (Fit(position, new Vector3(0.4f, 2.88f, 0.4f)) && Fit(rotation, new Vector3(0, 270, 0))) return true;
                 break;
             case 6:
-                if (Fit(position, new Vector3(-1.2f, 2.56f, -0.4f)) && Fit(eulerAngles, new Vector3(0, 90, 0))) return true;
-                if (Fit(position, new Vector3(-1.2f, 2.56f, 0.4f)) && Fit(eulerAngles, new Vector3(0, 270, 0))) return true;
+                if (Fit(position, new Vector3(-1.2f, 2.56f, -0.4f)) && Fit(rotation, new Vector3(0, 90, 0))) return true;
+                if (Fit(position, new Vector3(-1.2f, 2.56f, 0.4f)) && Fit(rotation, new Vector3(0, 270, 0))) return true;
                 break;
         }
 
